@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so attaching it adds no behaviour at all.
+/// </summary>
+public class CSG_Bezier_Array : MonoBehaviour {
+}
