@@ -685,17 +685,24 @@ namespace UnityEngine.Events
     /// </summary>
     public abstract class UnityEventBase
     {
-        internal readonly List<KeyValuePair<Object, string>> m_Persistent = new List<KeyValuePair<Object, string>>();
+        internal sealed class Call { public Object Target; public string Method; public object[] Argument; }
+        internal readonly List<Call> m_Persistent = new List<Call>();
 
-        /// <summary>Host side: wires a handler as the scene would (target object and method name).</summary>
-        public void AddPersistentListener(Object target, string methodName) { m_Persistent.Add(new KeyValuePair<Object, string>(target, methodName)); }
+        /// <summary>
+        /// Host side: wires a handler as the scene would (target object, method name, and optionally a fixed argument,
+        /// as an inspector entry such as GameObject.SetActive(true) holds); without one the event's own arguments are passed.
+        /// </summary>
+        public void AddPersistentListener(Object target, string methodName, params object[] argument)
+        {
+            m_Persistent.Add(new Call { Target = target, Method = methodName, Argument = argument.Length > 0 ? argument : null });
+        }
         public int GetPersistentEventCount() { return m_Persistent.Count; }
 
         internal UnityEventBase CloneWith(Dictionary<Object, Object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType());
             foreach (var p in m_Persistent)
-                copy.m_Persistent.Add(new KeyValuePair<Object, string>(p.Key != null && map.TryGetValue(p.Key, out var m) ? m : p.Key, p.Value));
+                copy.m_Persistent.Add(new Call { Target = p.Target != null && map.TryGetValue(p.Target, out var m) ? m : p.Target, Method = p.Method, Argument = p.Argument });
             return copy;
         }
 
@@ -703,14 +710,14 @@ namespace UnityEngine.Events
         {
             foreach (var p in m_Persistent.ToArray())
             {
-                if (p.Key == null) continue;
-                var target = p.Key;
+                if (p.Target == null) continue;
+                var pass = p.Argument ?? args;
                 MethodInfo mi = null;
-                for (var t = target.GetType(); t != null && mi == null; t = t.BaseType)
+                for (var t = p.Target.GetType(); t != null && mi == null; t = t.BaseType)
                     mi = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == p.Value && (m.GetParameters().Length == 0 || m.GetParameters().Length == args.Length));
-                if (mi == null) { Debug.LogError("UnityEvent: " + target.GetType().Name + " has no method " + p.Value); continue; }
-                Lifecycle.Call(target, mi, mi.GetParameters().Length == 0 ? null : args);
+                        .FirstOrDefault(m => m.Name == p.Method && (m.GetParameters().Length == 0 || m.GetParameters().Length == pass.Length));
+                if (mi == null) { Debug.LogError("UnityEvent: " + p.Target.GetType().Name + " has no method " + p.Method); continue; }
+                Lifecycle.Call(p.Target, mi, mi.GetParameters().Length == 0 ? null : pass);
             }
         }
     }
