@@ -1,4 +1,3 @@
-using Smooth.Algebraics;
 using Smooth.Pools;
 using System;
 using System.Collections;

@@ -1,4 +1,3 @@
-using Smooth.Algebraics;
 using UnityEngine;
 
 public class AI_Agent_Neutral : AI_Agent

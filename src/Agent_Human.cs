@@ -678,7 +678,7 @@ public class Agent_Human : AI_Agent
         // is added through that weapon's own CollectableClipID.
         for (int i = 0; i < clips; i++)
         {
-            WeaponSlots[WeaponSlots.Count - 1].SlotWeapon._CollectAmmo(WeaponSlots[WeaponSlots.Count - 1].SlotWeapon.CollectableClipID);
+            WeaponSlots[WeaponSlots.Count - 1].SlotWeapon._CollectAmmo((int)WeaponSlots[WeaponSlots.Count - 1].SlotWeapon.CollectableClipID);
         }
         if (isActiveAndEnabled)
             StartCoroutine(ChangeWeapon(WeaponSlots.Count - 1, false));

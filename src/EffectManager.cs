@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 using Smooth.Pools;
 using System.Collections;
 using UnityEngine;
@@ -45,7 +44,7 @@ public class EffectManager : Singleton<EffectManager>
         PrewarmEffects();
     }
 
-    public void InstantiateEffect(PhysicMaterial surface, Vector3 position, Vector3 normal, Transform parent)
+    public void InstantiateEffect(PhysicMaterial surface, Vector3 position, Vector3 normal, Transform parent = null)
     {
         if (surface == null)
         {
@@ -56,7 +55,7 @@ public class EffectManager : Singleton<EffectManager>
         InstantiateEffect(GetPool(surface.name), position, normal, parent);
     }
 
-    public void InstantiateEffect(string surface, Vector3 position, Vector3 normal, Transform parent)
+    public void InstantiateEffect(string surface, Vector3 position, Vector3 normal, Transform parent = null)
     {
         // An empty surface name would match every pool through Contains, so it is rejected before
         // the lookup.

@@ -3,9 +3,11 @@ using UnityEngine;
 public class Exit : MonoBehaviour
 {
     /// <summary>
-    /// Leaves the application open; the body is empty.
+    /// Shows the loader and quits, as the main menu's exit does.
     /// </summary>
     public void ApplicationExit()
     {
+        Singleton<PlayServices>.GetInstance().ShowLoader();
+        Application.Quit();
     }
 }

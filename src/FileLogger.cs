@@ -81,7 +81,7 @@ public class FileLogger : Singleton<FileLogger>, ILogger
         {
             Sended = true;
 
-            SW.Close();
+            SW.Flush();
             SendLog();
         }
 	}

@@ -105,7 +105,7 @@ public class InteractionManager : SingletonTemporary<InteractionManager> {
         CurrentTarget.Interact(false);
     }
 
-    public void SetTarget(InteractionTarget Target, float time, string text, bool isGood)
+    public void SetTarget(InteractionTarget Target, float time, string text, bool isGood = true)
     {
         // A receiver is registered only once; a second SetTarget with new text or timer is
         // ignored.

@@ -427,7 +427,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		Agent_Human player = Camera.main.GetComponent<Agent_Human>();
 		for (int i = 0; i < n; i++)
 		{
-			player.CollectAmmo((int)Weapon.AmmoType.HeavyBase);
+			player.CollectAmmo((int)Weapon.AmmoType.HeawyAmmo);
 		}
 		NextStep();
 	}
@@ -437,7 +437,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		Agent_Human player = Camera.main.GetComponent<Agent_Human>();
 		for (int i = 0; i < n; i++)
 		{
-			player.CollectAmmo((int)Weapon.AmmoType.Flashlight);
+			player.CollectAmmo((int)Weapon.AmmoType.Batteries);
 		}
 		NextStep();
 	}
@@ -465,7 +465,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 	private void InfinityFlashlight()
 	{
 		Agent_Human player = Camera.main.GetComponent<Agent_Human>();
-		player.CollectAmmo((int)Weapon.AmmoType.Flashlight);
+		player.CollectAmmo((int)Weapon.AmmoType.Batteries);
 		player.Flashlight.CollectableClipID = Weapon.AmmoType.None;
 		NextStep();
 
@@ -476,7 +476,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		Joystick[] Joysticks = FindObjectsOfType<Joystick>();
 		for (int i = 0; i < Joysticks.Length; i++)
 		{
-			if (Joysticks[i].ControllerType == Joystick.ControllerTypes.Move)
+			if (Joysticks[i].ControllerType == Joystick._ControllerType.Movement)
 			{
 				Joysticks[i].enabled = false;
 			}
@@ -490,7 +490,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		Joystick[] Joysticks = FindObjectsOfType<Joystick>();
 		for (int i = 0; i < Joysticks.Length; i++)
 		{
-			if (Joysticks[i].ControllerType == Joystick.ControllerTypes.Move)
+			if (Joysticks[i].ControllerType == Joystick._ControllerType.Movement)
 			{
 				Joysticks[i].enabled = true;
 			}
@@ -516,7 +516,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		player.WeaponSlots[0].SlotWeapon.Ammo = 0;
 		player.WeaponSlots[1].SlotWeapon.Ammo = 0;
 
-		if (player.WeaponSlots[0].SlotWeapon.CollectableClipID == Weapon.AmmoType.Default)
+		if (player.WeaponSlots[0].SlotWeapon.CollectableClipID == Weapon.AmmoType.None)
 		{
 			player.WeaponSlots[0].SlotWeapon.Clip = (int)player.WeaponSlots[0].SlotWeapon.ClipSize;
 		}
@@ -525,7 +525,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 			player.WeaponSlots[0].SlotWeapon.Clip = 0;
 		}
 
-		if (player.WeaponSlots[1].SlotWeapon.CollectableClipID == Weapon.AmmoType.Default)
+		if (player.WeaponSlots[1].SlotWeapon.CollectableClipID == Weapon.AmmoType.None)
 		{
 			player.WeaponSlots[1].SlotWeapon.Clip = (int)player.WeaponSlots[1].SlotWeapon.ClipSize;
 		}

@@ -1,0 +1,5 @@
+public enum LeaderboardID
+{
+    PlayersTop,
+    ArenaTop
+}

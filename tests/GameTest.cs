@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: each test plays the game afresh from the host's start, with its own save folder, and sees
+/// the log. The engine is one per process, so tests run one at a time.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string Dir = Path.Combine(Path.GetTempPath(), "gametests", Guid.NewGuid().ToString("N"));
+    protected readonly List<string> Log = new List<string>();
+
+    protected GameTest()
+    {
+        StandIn.LogToConsole = false;
+        Application.logMessageReceived += OnLog;
+        UnityEngine.Analytics.Analytics.Sent.Clear();
+        Intro.showen = true;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        Log.Add(type == LogType.Log ? condition : type + ": " + condition);
+    }
+
+    /// <summary>Starts the game (scene 0) with this test's save folder.</summary>
+    protected void Boot() { Game.Boot(Dir); }
+
+    /// <summary>Runs a host command (click, press, print...) and returns what it prints.</summary>
+    protected string Run(string command) { return Commands.Run(command); }
+
+    protected void Wait(float seconds) { StandIn.RunSeconds(seconds); }
+
+    protected static GameObject Find(string path) { return Ui.Find(path); }
+
+    /// <summary>Exceptions and errors the game logged; a passing job logs none unless it means to.</summary>
+    protected IEnumerable<string> Errors { get { return Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error")); } }
+
+    public void Dispose()
+    {
+        StandIn.Reset();
+        Application.logMessageReceived -= OnLog;
+        try { Directory.Delete(Dir, true); } catch (IOException) { }
+    }
+}
