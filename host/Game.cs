@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -24,6 +25,8 @@ namespace Host
         {
             if (s_Registered) return;
             s_Registered = true;
+            foreach (var a in typeof(Game).Assembly.GetCustomAttributes(typeof(AssemblyMetadataAttribute), false))
+                if (((AssemblyMetadataAttribute)a).Key == "AssetsFolder") StandIn.SetDataPath(((AssemblyMetadataAttribute)a).Value);
             Assets.Register();
             StandIn.RegisterScene("MainMenu", MenuScene.Build);
             WeaponPrefabs.Register();

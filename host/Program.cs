@@ -15,7 +15,7 @@ namespace Host
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
-                else if (args[i] == "--make-data") { DataFiles.WriteAll(); return 0; }
+                else if (args[i] == "--make-data") { Game.Boot(); DataFiles.WriteAll(); return 0; }
                 else if (args[i] == "--help") { Console.WriteLine(Commands.Help); return 0; }
             }
             Game.Boot(data);
