@@ -13,6 +13,8 @@ namespace Host
     {
         public static void Build()
         {
+            // First in the scene, so its Awake clones the level template before the template's texts are localized.
+            var control = Add<UI_Control>(Node("UI_Control", null));
             var camera = Node("Main Camera", null, true, typeof(Camera), typeof(CaptureGameScreen));
             camera.tag = "MainCamera";
 
@@ -48,7 +50,6 @@ namespace Host
             intro.Logo = logo;
             intro.LogoBack = logoBack;
 
-            var control = Add<UI_Control>(Node("UI_Control", null));
             control.l = template;
             control.MainUI = main;
             control.Background = background;
@@ -160,9 +161,9 @@ namespace Host
                 Set(manager, pick, b);
             }
             Button("Close", board.transform, "<Close>", board, "SetActive", false);
-            playersTop.onClick.AddPersistentListener(board, "SetActive");
+            playersTop.onClick.AddPersistentListener(board, "SetActive", true);
             playersTop.onClick.AddPersistentListener(manager, "UpdatePlayersLeaderboard");
-            arenaTop.onClick.AddPersistentListener(board, "SetActive");
+            arenaTop.onClick.AddPersistentListener(board, "SetActive", true);
             arenaTop.onClick.AddPersistentListener(manager, "UpdateArenaLeaderboard");
 
             var lm = Node("LoginManager", null, false).AddComponent<LoginManager>();

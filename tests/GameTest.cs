@@ -40,11 +40,28 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string path) { return Ui.Find(path); }
 
+    /// <summary>Ends the game (its objects are destroyed, so Log.csv is closed) and returns Log.csv's lines.</summary>
+    protected string[] LogCsv()
+    {
+        System.Threading.Thread.Sleep(50);
+        StandIn.Reset();
+        return File.ReadAllLines(Path.Combine(Dir, "Log.csv"));
+    }
+
+    /// <summary>Quits and starts the game again on the same save folder, as a new process would (nothing kept in memory).</summary>
+    protected void Restart()
+    {
+        StandIn.Reset();
+        typeof(PlayerBinaryDataManager).GetField("prefs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Boot();
+    }
+
     /// <summary>Exceptions and errors the game logged; a passing job logs none unless it means to.</summary>
     protected IEnumerable<string> Errors { get { return Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error")); } }
 
     public void Dispose()
     {
+        System.Threading.Thread.Sleep(20);
         StandIn.Reset();
         Application.logMessageReceived -= OnLog;
         try { Directory.Delete(Dir, true); } catch (IOException) { }
