@@ -21,7 +21,7 @@ axis <name> <value>       hold an input axis (Horizontal, Vertical, Mouse X, Mou
 slider <path> <value>     move a slider
 toggle <path> on|off      set a toggle
 dropdown <path> <index>   choose a dropdown entry
-print                     show what the screen shows: the active texts and controls
+print                     show what the screen shows: the active texts, images and controls
 quit                      quit the game";
 
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -100,6 +100,7 @@ quit                      quit the game";
                     if (text != null && !string.IsNullOrEmpty(text.text)) sb.AppendLine(path + " = \"" + text.text + "\"");
                     var button = t.GetComponent<Button>();
                     if (button != null) sb.AppendLine(path + " [button" + (button.interactable ? "" : ", disabled") + "]");
+                    else if (t.GetComponent<Image>() != null) sb.AppendLine(path + " [image]");
                     var slider = t.GetComponent<Slider>();
                     if (slider != null) sb.AppendLine(path + " [slider " + slider.value.ToString("0.##", Inv) + "]");
                     var toggle = t.GetComponent<Toggle>();
