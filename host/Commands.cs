@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +22,11 @@ axis <name> <value>       hold an input axis (Horizontal, Vertical, Mouse X, Mou
 slider <path> <value>     move a slider
 toggle <path> on|off      set a toggle
 dropdown <path> <index>   choose a dropdown entry
+pointer <path> down|drag|up [x y]
+                          touch a control at screen pixel x y, move the finger, lift it (a joystick, a fire button)
+call <path> <Component>.<method> [args...]
+                          call a public or [ContextMenu] method of a component (or GameObject) as an inspector
+                          button, a context menu or a UnityEvent does (bool/int/float/string args); prints its result
 print                     show what the screen shows: the active texts, images and controls
 quit                      quit the game";
 
@@ -62,6 +68,15 @@ quit                      quit the game";
                     return Act(Before(arg), go => { go.GetComponent<Toggle>().isOn = After(arg) == "on"; return ""; });
                 case "dropdown":
                     return Act(Before(arg), go => { go.GetComponent<Dropdown>().value = int.Parse(After(arg), Inv); return ""; });
+                case "call":
+                    return Call(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                case "pointer":
+                    {
+                        var p = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                        var data = new UnityEngine.EventSystems.PointerEventData(null);
+                        if (p.Length > 3) data.position = new Vector2(float.Parse(p[2], Inv), float.Parse(p[3], Inv));
+                        return Act(p[0], go => Pointer(go, p[1], data));
+                    }
                 case "print":
                     return Screen();
                 case "quit":
@@ -86,6 +101,63 @@ quit                      quit the game";
             string result = action(go);
             StandIn.Step(1);
             return result;
+        }
+
+        /// <summary>
+        /// `call`: the path is the longest run of words naming an object (names may hold spaces) followed by
+        /// Type.method; the first method of that name (public or [ContextMenu]) whose parameters take the arguments wins,
+        /// string parameters last. One frame passes after the call.
+        /// </summary>
+        static string Call(string[] words)
+        {
+            for (int i = words.Length - 1; i >= 1; i--)
+            {
+                int dot = words[i].LastIndexOf('.');
+                var go = dot > 0 ? Ui.Find(string.Join(" ", words, 0, i)) : null;
+                if (go == null) continue;
+                string type = words[i].Substring(0, dot), name = words[i].Substring(dot + 1);
+                object target = type == "GameObject" ? go : go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == type);
+                if (target == null) return "no " + type + " on " + Ui.PathOf(go.transform);
+                var args = words.Skip(i + 1).ToArray();
+                var methods = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(m => m.Name == name && (m.IsPublic || m.IsDefined(typeof(ContextMenu), false)) && m.GetParameters().Length == args.Length)
+                    .OrderBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string)));
+                foreach (var m in methods)
+                {
+                    var values = m.GetParameters().Select((p, k) => Value(p.ParameterType, args[k])).ToArray();
+                    if (values.Contains(null)) continue;
+                    object result = null;
+                    try { result = m.Invoke(target, values); }
+                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException, target as UnityEngine.Object); }
+                    StandIn.Step(1);
+                    return result == null ? "" : Convert.ToString(result, Inv);
+                }
+                return "no " + type + "." + name + " taking " + args.Length + " such argument(s)";
+            }
+            return "call <path> <Component>.<method> [args...]: no object at that path";
+        }
+
+        /// <summary>A word as a bool, int, float or string parameter; null when it does not convert.</summary>
+        static object Value(Type type, string word)
+        {
+            if (type == typeof(string)) return word;
+            if (type == typeof(bool)) return bool.TryParse(word, out bool b) ? b : null;
+            if (type == typeof(int)) return int.TryParse(word, NumberStyles.Integer, Inv, out int i) ? i : null;
+            if (type == typeof(float)) return float.TryParse(word, NumberStyles.Float, Inv, out float f) ? f : null;
+            return null;
+        }
+
+        /// <summary>`pointer`: raises the pointer handlers of the object's components as the EventSystem does (up, then end of drag).</summary>
+        static string Pointer(GameObject go, string phase, UnityEngine.EventSystems.PointerEventData data)
+        {
+            foreach (var c in go.GetComponents<Component>())
+            {
+                if (phase == "down" && c is UnityEngine.EventSystems.IPointerDownHandler down) down.OnPointerDown(data);
+                if (phase == "drag" && c is UnityEngine.EventSystems.IDragHandler drag) drag.OnDrag(data);
+                if (phase == "up" && c is UnityEngine.EventSystems.IPointerUpHandler up) up.OnPointerUp(data);
+                if (phase == "up" && c is UnityEngine.EventSystems.IEndDragHandler end) end.OnEndDrag(data);
+            }
+            return "";
         }
 
         /// <summary>The active texts and controls of every loaded scene, one per line with its path.</summary>

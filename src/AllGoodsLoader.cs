@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// PLACEHOLDER (compile only) — to be written for real under issue #5.
+/// <summary>
+/// The shop's goods, each with the 3D model shown in the showroom.
+/// </summary>
 public class AllGoodsLoader : MonoBehaviour
 {
     [Serializable]
@@ -16,5 +18,14 @@ public class AllGoodsLoader : MonoBehaviour
 
     public List<ShopItem> Goods = new List<ShopItem>();
 
-    public void Refresh(string sku) { }
+    /// <summary>
+    /// Shows the model of the item with that SKU and hides the others.
+    /// </summary>
+    public void Refresh(string sku)
+    {
+        foreach (ShopItem item in Goods)
+        {
+            item.Root3D.SetActive(item.SKU == sku);
+        }
+    }
 }

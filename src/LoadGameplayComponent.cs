@@ -82,8 +82,8 @@ public class LoadGameplayComponent : SingletonTemporary<LoadGameplayComponent>
     {
         List<LevelData.Checkpoint> checkpoints = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
 
-        // The last checkpoint is used; an empty list throws here.
-        LevelData.Checkpoint lastCheckpoint = checkpoints[checkpoints.Count - 1];
+        // The last checkpoint is used; an empty list counts as a fresh start.
+        LevelData.Checkpoint lastCheckpoint = checkpoints.Count > 0 ? checkpoints[checkpoints.Count - 1] : new LevelData.Checkpoint();
 
         // A stored health of zero or less means none was saved, so base health is used.
         reference.Health = lastCheckpoint.Health > 0? lastCheckpoint.Health : reference.BaseHealth;

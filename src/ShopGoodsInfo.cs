@@ -496,7 +496,7 @@ public class ShopGoodsInfo : MonoBehaviour
     private void EquipScope(int value = 0)
     {
         // Options whose label contains "Option" are ignored and never stored as a sight.
-        if (SightsDropdown.options[SightsDropdown.value].text.Contains("Option"))
+        if (SightsDropdown.value < SightsValues.Count && SightsDropdown.options[SightsDropdown.value].text.Contains("Option"))
         {
             return;
         }
