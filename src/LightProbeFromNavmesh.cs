@@ -131,7 +131,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
 			
 			//sample each probe on Navmesh
 			NavMeshHit hit2;
-			NavMesh.SamplePosition(WeldedProbes[i], out hit2, 10, NavMesh.AllAreas);
+			NavMesh.SamplePosition(WeldedProbes[i] + transform.position, out hit2, 10, NavMesh.AllAreas);
 
 			//calculate the path between start point and this probe     
 
@@ -207,7 +207,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
 			// exceeds 0.15.
 			if (shade>CleanupTreshold * 3)
 			{
-				WeldedProbes.Add(pro[j]);
+				WeldedProbes.Add(pro[j] - transform.position);
 			}
 		}
 
@@ -224,10 +224,10 @@ public class LightProbeFromNavmesh : MonoBehaviour
     {
 		boxCollider = GetComponent<BoxCollider>();
 
-		// Min of both faces still holds for a negative size. Only position and center are used,
-		// never rotation or scale.
-		minX = Mathf.Min(transform.position.x + boxCollider.center.x + boxCollider.size.x / 2, transform.position.x + boxCollider.center.x - boxCollider.size.x / 2);
-		minZ = Mathf.Min(transform.position.z + boxCollider.center.z + boxCollider.size.z / 2, transform.position.z + boxCollider.center.z - boxCollider.size.z / 2);
+		// Min of both faces still holds for a negative size. The grid is local to the group, as the
+		// box's center is.
+		minX = Mathf.Min(boxCollider.center.x + boxCollider.size.x / 2, boxCollider.center.x - boxCollider.size.x / 2);
+		minZ = Mathf.Min(boxCollider.center.z + boxCollider.size.z / 2, boxCollider.center.z - boxCollider.size.z / 2);
 
 		// The cell count is floor(size / threshold). A size of 20 with 8 gives 2 cells of 10 each.
 		int GeneratorType_ix = (int)(boxCollider.size.x / EdgeSplitThreshold);

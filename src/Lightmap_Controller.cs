@@ -60,7 +60,8 @@ public class Lightmap_Controller : SingletonTemporary<Lightmap_Controller>{
 		// Night loads "LabNight".
 		var data = BinarySerializer.DeserializeResources (gameObject.scene.name + Lightmaps [index].LightmapType.ToString (), true) as BinaryLightProbes;
 
-		LightmapSettings.lightProbes.bakedProbes = Serializer.DeSerializeSH (data.ProbesValues) ;
+		if (data != null)
+			LightmapSettings.lightProbes.bakedProbes = Serializer.DeSerializeSH (data.ProbesValues) ;
 	}
 
 	void LoadTextures (int index)
