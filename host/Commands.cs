@@ -132,7 +132,7 @@ quit                      quit the game";
                     StandIn.Step(1);
                     return result == null ? "" : Convert.ToString(result, Inv);
                 }
-                return "no " + type + "." + name + " taking " + args.Length + " such argument(s)";
+                return "no public or [ContextMenu] " + type + "." + name + " taking (" + string.Join(" ", args) + ")";
             }
             return "call <path> <Component>.<method> [args...]: no object at that path";
         }

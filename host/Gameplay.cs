@@ -66,6 +66,7 @@ namespace Host
         {
             var root = Node("Player", null);
             root.tag = "Player";
+            root.layer = 16;
             root.transform.position = new Vector3(0f, 1.6f, 0f);
             var cc = root.AddComponent<CharacterController>();
             cc.height = 1.8f;
@@ -77,7 +78,7 @@ namespace Host
             move.VerticalClamp = 80f;
             var redirect = root.AddComponent<DamageRedirect>();
 
-            var camera = Node("Camera", root.transform, true, typeof(Camera), typeof(ZoomControl));
+            var camera = Node("Camera", root.transform, true, typeof(Camera), typeof(ZoomControl), typeof(CameraSettings));
             camera.tag = "MainCamera";
             redirect.Receiver = camera;
             var audio = camera.AddComponent<AudioPlayer>();
@@ -101,7 +102,7 @@ namespace Host
             var gun = Node("WeaponCamera", camera.transform, true, typeof(Camera));
             gun.tag = "GunCamera";
             agent.WeaponCamera = gun.GetComponent<Camera>();
-            agent.GrenadeFromLauncher = new PhysicMaterial("Explosion");
+            agent.GrenadeFromLauncher = WeaponPrefabs.Material("LauncherGrenade");
 
             // The flashlight is a scene object under the camera; its battery bar is on the HUD.
             var flash = Node("Flashlight", camera.transform);

@@ -47,6 +47,7 @@ namespace Host
             Node("ScriptEditor", null, true, typeof(ScriptEditor));
             Img("Blackout", Panel("LevelUI", null).transform).color = Color.black;
 
+            WeaponPrefabs.AddTo(name);
             EnemyPrefabs.AddTo(name);
             ScriptScene.AddTo(name);
             ToolScene.AddTo(name);

@@ -86,7 +86,7 @@ public abstract class Weapon : MonoBehaviour
 
     public int Clip
     {
-        get { return 999; }
+        get { return _Clip; }
         set
         {
             _Clip = value;
@@ -101,7 +101,7 @@ public abstract class Weapon : MonoBehaviour
 
     public int Ammo
     {
-        get { return 9999999; }
+        get { return _Ammo; }
         set
         {
             _Ammo = value;

@@ -40,7 +40,7 @@ public class WeaponMelee : Weapon
 
     protected override void ReloadAnimation()
     {
-   
+        ReloadEnd();
     }
 
     protected override void FireNow()
