@@ -46,5 +46,7 @@ public class AI_Agent_Neutral : AI_Agent
     }
     void OnDestroy()
     {
+        if (Singleton<NewAI>.GetInstance() != null)
+            Singleton<NewAI>.GetInstance().RemoveNeutralUnit(gameObject);
     }
 }

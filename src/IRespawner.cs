@@ -24,6 +24,14 @@ public interface IRespawner
     /// </summary>
     void Spawn(SpawnPoint point, string keyword);
 
+    void Spawn(SpawnPoint point);
+
+    void SpawnRemove(SpawnPoint point);
+
+    void MobQueueAdd(SpawnPoint point);
+
+    void MobQueueRemove(SpawnPoint point);
+
     void SpawnMob();
 
     void SpawnMob(SpawnPoint point);
