@@ -153,6 +153,7 @@ public class Agent_Human : AI_Agent
         onPlayerHealthChanged += CheckDie;
 
         InputAxisWrapper.EnableInput = true;
+        GameEnabled = FireEnabled = true;
 
         // Movement is driven by the CharacterController. The body turns non-kinematic only on
         // death or a lethal explosion.
