@@ -45,12 +45,12 @@ public class InteractionTarget_PhysicsControl : InteractionTarget
 		Interactable = false;
 		SingletonTemporary<InteractionManager>.GetInstance().ClearTarget(this);
 		GetComponent<Rigidbody>().isKinematic = false;
-		// Waits 1.5 s for the fall before the death animation, shake and next script step.
+		// Waits 1.5 s for the fall before the death animation, shake and next script step. The
+		// Shake step's handler moves the script on, once, as the next script step.
 		yield return new WaitForSeconds(1.5f);
 		BossAnimator.CrossFade(Animator.StringToHash("Base.Death1"), 0.1f);
-		SingletonTemporary<ScriptEditor>.GetInstance().SendMessage("SetShakeAmplitude", 1f);
+		CharacterMoveAndLook.GetInstance().ShakeAmplitude = 1f;
 		SingletonTemporary<ScriptEditor>.GetInstance().SendMessage("Shake", 2f);
-		SingletonTemporary<ScriptEditor>.GetInstance().NextStep();
 		// The main camera needs a PlaySound receiver that takes the clip name.
 		if (InteractSound != null) Camera.main.SendMessage("PlaySound", InteractSound.name);
 	}

@@ -161,6 +161,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		if (binaryScript == null)
 		{
 			Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "Cannot find Level GameScript" }); ;
+			return;
 		}
 
 
@@ -191,9 +192,8 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 			string methodname = string.Empty;
 			List<LevelData.Checkpoint> list2 = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
-			// Takes the most recently stored checkpoint. If the level has no saved checkpoints
-			// yet, Count is 0 and this index is -1, which throws.
-			LevelData.Checkpoint last = list2[list2.Count - 1];
+			// Takes the most recently stored checkpoint; a level with none saved yet starts fresh.
+			LevelData.Checkpoint last = list2.Count > 0 ? list2[list2.Count - 1] : new LevelData.Checkpoint();
 
 			// Saved IDs 0, 1 and 2 map to Checkpoint1, Checkpoint2 and Checkpoint3. Any other ID,
 			// such as -1 written by EndOfLevel, leaves methodname empty, so the level starts from
@@ -688,7 +688,8 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 	private void SwitchToRandomLM()
 	{
-		// Picks an index in the lightmap list. Night lightmaps also give the player one battery.
+		// Picks an index in the lightmap list. Night lightmaps also give the player one battery,
+		// and TakeBatteries then moves the script on.
 		int num = Utils.RandomRange(0, SingletonTemporary<Lightmap_Controller>.GetInstance().Lightmaps.Count - 1);
 		SingletonTemporary<Lightmap_Controller>.GetInstance().LoadLM(num);
 
@@ -696,7 +697,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		{
 			TakeBatteries(1);
 		}
-		NextStep();
+		else NextStep();
 	}
 
 	private void SwitchToLM(string lightmap)
@@ -904,8 +905,11 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 	private void Interact(string ObjectName)
 	{
 		GameObject gameObject = GameObject.Find(ObjectName);
+		// A target that moves the script on by itself (a used interactable, a called lift) takes
+		// this step's turn.
+		int step = index;
 		gameObject.SendMessage("Interact", true);
-		NextStep();
+		if (index == step) NextStep();
 	}
 
 	private void ShowDialogue(float n)
@@ -976,11 +980,12 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 		// Inserts at index + increment, so chunks 1, 2, 3 run in order right after the current
 		// step. Because the script list grows, the dialogue and step counts change during play.
+		// The entry's index is passed as a float, the type ShowDialogue takes.
 		LevelScript.Insert(
 			index + increment, 
 			new ScriptEditor.ScriptEntry(
 				ScriptEditor.Methods.ShowDialogue.ToString(), 
-				binaryScript.Dialogues.Count - 1, 
+				(float)(binaryScript.Dialogues.Count - 1), 
 				true
 				)
 			);

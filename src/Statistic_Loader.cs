@@ -159,7 +159,8 @@ public class Statistic_Loader : MonoBehaviour
         }
         else
         {
-            var PlayerLevelNext = Singleton<StatisticsManager>.GetInstance().GetLevelValue(PlayerLevelEnd + 1);
+            // The next level, PlayerLevelEnd + 1, starts at threshold PlayerLevelEnd.
+            var PlayerLevelNext = Singleton<StatisticsManager>.GetInstance().GetLevelValue(PlayerLevelEnd);
             BottomText.text = (PlayerLevelNext - Singleton<StatisticsManager>.GetInstance().XP) + " " + Singleton<LocalizationManager>.GetInstance().Localize("<XPBefore>") + "!";
         }
 

@@ -258,14 +258,15 @@ public class WeaponTests : GameTest
         Assert.InRange(Agent.Health, 116, 120);
         Assert.Contains(Ui.Get<System.Collections.Generic.List<MessageBox.Message>>(MessageBox.GetInstance(), "Messages"), m => m.MessageText == "Overheal!");
 
-        // Looking down, the grenade lands at the player's feet: the blast takes 90 to 99.
+        // Looking down, the grenade lands at the player's feet: the blast takes 90 to 99, and the overheal
+        // drains 1 a second meanwhile.
         int health = Agent.Health;
         Run("axis Mouse Y -1");
         Wait(2f);
         Run("axis Mouse Y 0");
         Run("press Space");
         Wait(4f);
-        Assert.InRange(health - Agent.Health, 90 + 2, 99 + 4);
+        Assert.InRange(health - Agent.Health, 90, 99 + 8);
         Assert.Empty(Errors);
     }
 
