@@ -576,7 +576,6 @@ public class ScriptTests : GameTest
         Assert.Equal(90f, mark.transform.eulerAngles.x, 1);
         Place(0f, 10f);
         Assert.Equal(0f, material.GetFloat("_Alpha"));
-        Find("Terminal/Marker").SendMessage("OnBecameVisible");
         StandIn.Step(2);
         Assert.Null(Find("Terminal/Marker"));
         Assert.Empty(Errors);

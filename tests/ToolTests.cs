@@ -213,8 +213,6 @@ public class ToolTests : GameTest
         StartLevel(2, "Arenas");
         var marker = Find("Crate/Marker").transform;
         var material = marker.GetComponent<MeshRenderer>().material;
-        // As the renderer reports when a camera sees it.
-        marker.gameObject.SendMessage("OnBecameVisible");
         Wait(0.5f);
         Assert.Equal(new Vector3(1.5f, 0f, 1f), marker.localScale);
         Assert.Equal(Color.red, material.GetColor("_Color"));

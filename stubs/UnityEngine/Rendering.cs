@@ -41,7 +41,21 @@ namespace UnityEngine
         Material m_Material;
         [NonSerialized] bool m_Instanced;
 
-        public bool enabled { get; set; } = true;
+        bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                Messages.Send(gameObject, value ? "OnBecameVisible" : "OnBecameInvisible", null);
+            }
+        }
+
+        // Nothing is culled here: a renderer enabled on an active object is in view, and its scripts are told so.
+        void OnEnable() { if (m_Enabled) Messages.Send(gameObject, "OnBecameVisible", null); }
 
         public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_Instanced = false; } }
 
