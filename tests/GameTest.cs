@@ -40,6 +40,22 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string path) { return Ui.Find(path); }
 
+    /// <summary>Starts the game, picks entry i of the menu's level list (or the "Arenas" list) and waits until the level is loaded.</summary>
+    protected void StartLevel(int entry = 0, string list = "Levels")
+    {
+        Boot();
+        Run("click Canvas/MainUI/MenuButtons/" + list);
+        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[" + entry + "]");
+        WaitLoaded();
+    }
+
+    /// <summary>Waits until the level's LoadGameplayComponent reports it loaded, then one frame more.</summary>
+    protected void WaitLoaded()
+    {
+        for (int i = 0; i < 60 && (LoadGameplayComponent.GetInstance() == null || !LoadGameplayComponent.GetInstance().isLoaded); i++) Wait(0.1f);
+        Wait(0.1f);
+    }
+
     /// <summary>Ends the game (its objects are destroyed, so Log.csv is closed) and returns Log.csv's lines.</summary>
     protected string[] LogCsv()
     {

@@ -11,21 +11,6 @@ public class LevelTests : GameTest
     static Transform Camera { get { return Find("Player/Camera").transform; } }
     static Agent_Human Agent { get { return Camera.GetComponent<Agent_Human>(); } }
 
-    /// <summary>Boots, opens the level list (or the arenas) and picks entry i, then waits for the level to be ready.</summary>
-    void StartLevel(int entry = 0, string list = "Levels")
-    {
-        Boot();
-        Run("click Canvas/MainUI/MenuButtons/" + list);
-        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[" + entry + "]");
-        WaitLoaded();
-    }
-
-    void WaitLoaded()
-    {
-        for (int i = 0; i < 50 && (Loader == null || !Loader.isLoaded); i++) Wait(0.1f);
-        Wait(0.1f);
-    }
-
     /// <summary>Holds an axis for a while, then lets it go.</summary>
     void Hold(string axis, float value, float seconds)
     {

@@ -39,21 +39,6 @@ public class ScriptTests : GameTest
     static void Place(float x, float z) { Player.position = new Vector3(x, 1.6f, z); StandIn.Step(3); }
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
 
-    /// <summary>Boots, picks entry i of the level (or arena) list and waits until the level is ready.</summary>
-    void StartLevel(int entry = 0, string list = "Levels")
-    {
-        Boot();
-        Run("click Canvas/MainUI/MenuButtons/" + list);
-        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[" + entry + "]");
-        WaitLoaded();
-    }
-
-    void WaitLoaded()
-    {
-        for (int i = 0; i < 60 && (Loader == null || !Loader.isLoaded); i++) Wait(0.1f);
-        Wait(0.1f);
-    }
-
     /// <summary>The menu's Continue on a level whose last saved checkpoint is Checkpoint(id + 1), with 60 health.</summary>
     void Resume(string level, int checkpoint)
     {

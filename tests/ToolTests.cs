@@ -23,16 +23,6 @@ public class ToolTests : GameTest
     /// <summary>The 27 coefficients of each probe, in order.</summary>
     static float[] Floats(SphericalHarmonicsL2[] probes) { return probes.SelectMany(p => Enumerable.Range(0, 27).Select(k => p[k / 9, k % 9])).ToArray(); }
 
-    /// <summary>Boots, opens the level list (or the arenas), picks entry i and waits for the level to be ready.</summary>
-    void StartLevel(int entry = 0, string list = "Levels")
-    {
-        Boot();
-        Run("click Canvas/MainUI/MenuButtons/" + list);
-        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[" + entry + "]");
-        for (int i = 0; i < 50 && (LoadGameplayComponent.GetInstance() == null || !LoadGameplayComponent.GetInstance().isLoaded); i++) Wait(0.1f);
-        Wait(0.1f);
-    }
-
     [Fact]
     public void T1_ProbesAreGeneratedOnTheLabsNavmeshAndAsAGridOverTheStreet()
     {

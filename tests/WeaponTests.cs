@@ -18,7 +18,7 @@ public class WeaponTests : GameTest
     /// Boots and starts the Lab from the level list, or resumes it from a saved checkpoint (the menu's Continue),
     /// with auto-fire off unless asked; then waits until the level is ready.
     /// </summary>
-    void StartLevel(bool autoFire = false, LevelData.Checkpoint checkpoint = null)
+    void StartLab(bool autoFire = false, LevelData.Checkpoint checkpoint = null)
     {
         Boot();
         PlayerBinaryDataManager.SettingsData.AutoFire = autoFire;
@@ -36,7 +36,7 @@ public class WeaponTests : GameTest
             Run("click Canvas/MainUI/MenuButtons/Levels");
             Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[0]");
         }
-        for (int i = 0; i < 50 && (LoadGameplayComponent.GetInstance() == null || !LoadGameplayComponent.GetInstance().isLoaded); i++) Wait(0.1f);
+        WaitLoaded();
     }
 
     /// <summary>A zombie from the game's pool (its AI runs), placed so that its part T is straight ahead of the eye.</summary>
@@ -85,7 +85,7 @@ public class WeaponTests : GameTest
         Boot();
         PlayerBinaryDataManager.WeaponsData.LightWeapon = IAPid.weapon_pt_dual.ToString(); // not bought
         PlayerBinaryDataManager.WeaponsData.HeavyWeapon = "weapon_none";                   // no such weapon
-        StartLevel();
+        StartLab();
         var weapons = Eye.GetComponentsInChildren<Weapon>(true).Where(w => !(w is Weapon_Flashlight));
         Assert.Equal(new[] { IAPid.defaultLightWeapon, IAPid.defaultHeavyWeapon, IAPid.defaultMedkit, IAPid.defaultGrenade }, weapons.Select(w => w.GoogleIAPKey));
         Assert.Equal(new[] { true, false, false, false }, weapons.Select(w => w.gameObject.activeSelf));
@@ -106,7 +106,7 @@ public class WeaponTests : GameTest
     [Fact]
     public void G9_EachHitscanGunDamagesThePartItHitsByCaliberAndWeight()
     {
-        StartLevel();
+        StartLab();
         Transform part;
         Assert.Equal(0, HitZombie<Zombie_Head>(out part));           // a head shot kills
         Assert.Equal(25 - 17 / 4, HitZombie<Zombie_Pelvis>(out part)); // pistol: (9 + 8) / 4
@@ -131,7 +131,7 @@ public class WeaponTests : GameTest
     [Fact]
     public void G10_G11_TheShotgunHitsOnceAndReloadsShellByShellTheBladesKill()
     {
-        StartLevel();
+        StartLab();
         Equip(IAPid.weapon_sg_pump, 2);
         Assert.Equal((6, 6), (Gun.Clip, Gun.Ammo));                  // loaded shell by shell from two clips
         var z = Zombie<Zombie_Body>();
@@ -159,7 +159,7 @@ public class WeaponTests : GameTest
     [Fact]
     public void G12_G13_AutoFireKillsAZombieInTheCrosshairReloadsRefillTheClip()
     {
-        StartLevel(autoFire: true);
+        StartLab(autoFire: true);
         var z = Zombie<Zombie_Body>();
         for (int i = 0; i < 20 && z.Health > 0; i++) Wait(0.25f);
         Wait(0.3f);
@@ -202,7 +202,7 @@ public class WeaponTests : GameTest
     {
         Boot();
         PlayerBinaryDataManager.WeaponsData.SetSight(IAPid.defaultHeavyWeapon.ToString(), (int)Weapon.SightType.iron);
-        StartLevel();
+        StartLab();
         var pistol = Gun;
         var rest = pistol.transform.localPosition;
         Run("press F");                                                // no sight chosen: no zoom
@@ -234,7 +234,7 @@ public class WeaponTests : GameTest
     [Fact]
     public void G16_G21_G23_GrenadesBlastWhatIsNearMedkitsHealAndTheAdRestocksBoth()
     {
-        StartLevel(checkpoint: new LevelData.Checkpoint { Health = 50, Grenades = 1 });
+        StartLab(checkpoint: new LevelData.Checkpoint { Health = 50, Grenades = 1 });
         Run("press Space");
         Wait(2.1f);                                                    // the camera dips, the throw, 1.2 s of flight
         var grenade = Resources.FindObjectsOfTypeAll<Grenade>().Single(g => g.gameObject.activeInHierarchy);
@@ -275,7 +275,7 @@ public class WeaponTests : GameTest
     {
         Boot();
         PlayerBinaryDataManager.WeaponsData.SetGrenadeLaucher(IAPid.defaultHeavyWeapon.ToString(), true);
-        StartLevel();
+        StartLab();
         Run("press E");
         Wait(Switch);
         Assert.True(Gun.HasGrenade && Agent.GrenadeLauncherIcon.activeSelf);
@@ -310,7 +310,7 @@ public class WeaponTests : GameTest
     [Fact]
     public void G22_G23_TheFlashlightDrainsAndPickupsRestockAnEmptyGun()
     {
-        StartLevel(checkpoint: new LevelData.Checkpoint
+        StartLab(checkpoint: new LevelData.Checkpoint
         {
             Batteries = 3, HeavyWeapon = IAPid.defaultHeavyWeapon, HeavyWeaponAmmoInClip = 1,
             hasExtraWeapon = true, ExtraWeapon = IAPid.weapon_mg_l86a1, ExtraWeaponAmmoInClip = 1, ExtraWeaponAmmo = 1,

@@ -8,23 +8,12 @@ using Xunit;
 /// <summary>The zombies' jobs (jobs-gameplay.md G17, G18, G24-G29), played in a level started from the host.</summary>
 public class ZombieTests : GameTest
 {
-    static LoadGameplayComponent Loader { get { return LoadGameplayComponent.GetInstance(); } }
     static IRespawner Respawner { get { return Dispather.GetInstance().Respawner; } }
     static Transform Player { get { return Find("Player").transform; } }
     static Agent_Human Human { get { return Find("Player/Camera").GetComponent<Agent_Human>(); } }
     static StatisticsManager Stats { get { return StatisticsManager.GetInstance(); } }
     static AI_Agent_Enemy[] Active { get { return Object.FindObjectsOfType<AI_Agent_Enemy>(); } }
     static SpawnPoint Point(string name) { return Find(name).GetComponent<SpawnPoint>(); }
-
-    /// <summary>Starts the Lab (entry 0 of the levels) or the Yard (the arena) and waits until it is ready.</summary>
-    void StartLevel(bool arena = false)
-    {
-        Boot();
-        Run("click Canvas/MainUI/MenuButtons/" + (arena ? "Arenas" : "Levels"));
-        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[" + (arena ? 2 : 0) + "]");
-        for (int i = 0; i < 50 && (Loader == null || !Loader.isLoaded); i++) Wait(0.1f);
-        Wait(0.1f);
-    }
 
     /// <summary>Spawns a zombie at a point as the Spawn*Zombie script steps do, and returns it.</summary>
     static AI_Agent_Enemy SpawnAt(string point, string keyword = "Doctor") { return SpawnAt(Point("SpawnPoints/" + point), keyword); }
@@ -120,7 +109,7 @@ public class ZombieTests : GameTest
     [Fact]
     public void TheRespawnerDespawnsOnlyZombiesThatAreNotBusyHunting()
     {
-        StartLevel(true);
+        StartLevel(2, "Arenas");
         PlacePlayer(-8f, -10f);
         foreach (var p in Object.FindObjectsOfType<SpawnPoint>()) p.allowed = false;
         Respawner.StartSpawn();
@@ -141,7 +130,7 @@ public class ZombieTests : GameTest
     public void G26_TheArenaWaveBringsAHordeAndArenaModeSetsEveryZombieOnThePlayer()
     {
         ObjectiveManager.WaveCounter = 0;
-        StartLevel(true);
+        StartLevel(2, "Arenas");
         // The arena script's kill goal starts the first wave: spawning, and a horde from a point the player came near.
         GameObject.Find("ObjectiveManager").SendMessage("SetFragGoal", 20f);
         Wait(0.5f);
@@ -175,7 +164,7 @@ public class ZombieTests : GameTest
     [Fact]
     public void G27_AZombieChasesThePlayerAndBitesHim()
     {
-        StartLevel(true);
+        StartLevel(2, "Arenas");
         PlacePlayer(-8f, -10f);
         var zombie = SpawnAt("SpawnPoint5");
         var unit = zombie.GetUnit();
@@ -193,7 +182,7 @@ public class ZombieTests : GameTest
     [Fact]
     public void AZombieKeepsBitingWithinItsToleranceAndChasesBeyond()
     {
-        StartLevel(true);
+        StartLevel(2, "Arenas");
         PlacePlayer(-12f, -8f);
         var zombie = SpawnAt("SpawnPoint5");
         Wait(0.3f);
@@ -215,7 +204,7 @@ public class ZombieTests : GameTest
     [Fact]
     public void ZombiesHearABeaconWithinItsRadiusAndALureDrawsEvenAHunter()
     {
-        StartLevel(true);
+        StartLevel(2, "Arenas");
         PlacePlayer(-8f, -10f);
         var idler = SpawnAt("SpawnPoint1");
         var hunter = SpawnAt("SpawnPoint5");
@@ -285,7 +274,7 @@ public class ZombieTests : GameTest
     [Fact]
     public void G17_AZombieShotDeadBurnsOutAndTheKillCounts()
     {
-        StartLevel(true);
+        StartLevel(2, "Arenas");
         foreach (var p in Object.FindObjectsOfType<SpawnPoint>()) p.allowed = false;
         Respawner.StartSpawn();
         PlacePlayer(-8f, -10f);
@@ -314,7 +303,7 @@ public class ZombieTests : GameTest
     [Fact]
     public void G18_AZombieThatLosesALegFallsAndCrawls()
     {
-        StartLevel(true);
+        StartLevel(2, "Arenas");
         PlacePlayer(-8f, -10f);
         var zombie = SpawnAt("SpawnPoint5");
         var unit = zombie.GetUnit();
