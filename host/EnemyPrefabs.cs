@@ -234,6 +234,12 @@ namespace Host
             trigger.isTrigger = true;
             trigger.center = new Vector3(0f, 1.5f, 0f);
             trigger.size = new Vector3(6f, 3f, 6f);
+            BarricadeParts(go);
+        }
+
+        /// <summary>What makes an object with a trigger a barricade: the interaction, its state meshes and its AI side.</summary>
+        internal static void BarricadeParts(GameObject go)
+        {
             var target = go.AddComponent<InteractionTarget_Barricade>();
             target.TimeToFill = 2f;
             target.Full = Node("Full", go.transform, true, typeof(MeshRenderer));

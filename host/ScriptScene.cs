@@ -233,13 +233,7 @@ namespace Host
         /// <summary>The Yard's barricade: down at the start of an arena, so the player can build it (and pull it down).</summary>
         static void Barricade(Vector3 position)
         {
-            var go = Target("YardBarricade", position, new Vector3(4f, 3f, 4f));
-            var target = go.AddComponent<InteractionTarget_Barricade>();
-            target.TimeToFill = 2f;
-            target.Full = Node("Full", go.transform, true, typeof(MeshRenderer));
-            target.Half = Node("Half", go.transform, false, typeof(MeshRenderer));
-            target.Destroyed = Node("Destroyed", go.transform, false, typeof(MeshRenderer));
-            go.AddComponent<AI_Agent_Barricade>();
+            EnemyPrefabs.BarricadeParts(Target("YardBarricade", position, new Vector3(4f, 3f, 4f)));
         }
 
         /// <summary>Writes each level's script (BinaryData/Lab, Street, Yard), encrypted as ScriptEditor reads it.</summary>
