@@ -211,6 +211,16 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void M16_XpEarnedInALevelRaisesTheLevelWithItsMessage()
+    {
+        StartLevel();
+        StatisticsManager.GetInstance().Kills = 100;
+        Assert.Equal(1000, StatisticsManager.GetInstance().XP);
+        Assert.Equal("2", Find("GameUI/InGameUI/Level").GetComponent<Text>().text);
+        Assert.Contains(Ui.Get<System.Collections.Generic.List<MessageBox.Message>>(MessageBox.GetInstance(), "Messages"), m => m.MessageText == "Level up!");
+    }
+
+    [Fact]
     public void M35_SigningInWipesAnotherPlayersDataAndTakesTheHigherOnlineScore()
     {
         Boot();
