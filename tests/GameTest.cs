@@ -39,6 +39,10 @@ public abstract class GameTest : IDisposable
     protected void Wait(float seconds) { StandIn.RunSeconds(seconds); }
 
     protected static GameObject Find(string path) { return Ui.Find(path); }
+    protected static bool Shown(string path) { var go = Find(path); return go != null && go.activeInHierarchy; }
+    protected static Transform Player { get { return Find("Player").transform; } }
+    protected static Agent_Human Agent { get { return Find("Player/Camera").GetComponent<Agent_Human>(); } }
+    protected static LoadGameplayComponent Loader { get { return LoadGameplayComponent.GetInstance(); } }
 
     /// <summary>Starts the game, picks entry i of the menu's level list (or the "Arenas" list) and waits until the level is loaded.</summary>
     protected void StartLevel(int entry = 0, string list = "Levels")

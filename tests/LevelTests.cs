@@ -6,10 +6,7 @@ using Sent = UnityEngine.Analytics.Analytics;
 /// <summary>Starting a level and the player's body in it (jobs-gameplay.md G1, G5-G7; jobs-menu.md M10-M12).</summary>
 public class LevelTests : GameTest
 {
-    static LoadGameplayComponent Loader { get { return LoadGameplayComponent.GetInstance(); } }
-    static Transform Player { get { return Find("Player").transform; } }
     static Transform Camera { get { return Find("Player/Camera").transform; } }
-    static Agent_Human Agent { get { return Camera.GetComponent<Agent_Human>(); } }
 
     /// <summary>Holds an axis for a while, then lets it go.</summary>
     void Hold(string axis, float value, float seconds)

@@ -11,7 +11,6 @@ public class MenuTests : GameTest
 {
     static string Views() { return string.Join("|", Sent.Sent.Select(e => e.Key)); }
     static Levels_Manager Levels { get { return Levels_Manager.GetInstance(); } }
-    static bool Shown(string path) { return Find(path).activeInHierarchy; }
 
     [Fact]
     public void M1_BootRunsTheServicesAndShowsOnlyTheMenuLayers()

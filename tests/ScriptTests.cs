@@ -14,9 +14,6 @@ using Sent = UnityEngine.Analytics.Analytics;
 public class ScriptTests : GameTest
 {
     const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-    static LoadGameplayComponent Loader { get { return LoadGameplayComponent.GetInstance(); } }
-    static Transform Player { get { return Find("Player").transform; } }
-    static Agent_Human Agent { get { return Find("Player/Camera").GetComponent<Agent_Human>(); } }
     static StatisticsManager Stats { get { return StatisticsManager.GetInstance(); } }
     static ScriptEditor Script { get { return ScriptEditor.GetInstance(); } }
     static AI_Agent_Enemy[] Zombies { get { return Object.FindObjectsOfType<AI_Agent_Enemy>(); } }
@@ -34,7 +31,6 @@ public class ScriptTests : GameTest
     }
 
     static string Text(string path) { return Find(path).GetComponent<Text>().text; }
-    static bool Shown(string path) { var go = Find(path); return go != null && go.activeInHierarchy; }
     static float Mixer(string name) { Assets.Mixer.GetFloat(name, out float v); return v; }
     static void Place(float x, float z) { Player.position = new Vector3(x, 1.6f, z); StandIn.Step(3); }
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }

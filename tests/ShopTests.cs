@@ -17,7 +17,7 @@ public class ShopTests : GameTest
     static string Current { get { return Ui.Get<string>(Info, "currentSKU"); } }
     static Weapon Shown3D { get { return Goods.Single(g => g.Root3D.activeSelf).weapon; } }
     static string Text(string path) { return Find(Store + path).GetComponent<Text>().text; }
-    static bool Shown(string path) { return Find(Store + path).activeInHierarchy; }
+    static bool StoreShown(string path) { return Find(Store + path).activeInHierarchy; }
     static IShop Shop { get { return Dispather.GetInstance().Shop; } }
 
     void EnterShop()
@@ -50,11 +50,11 @@ public class ShopTests : GameTest
     {
         EnterShop();
         Assert.True(Shop.Loaded);
-        Assert.False(Shown("OfflineMode") || Find("PlayServices/Loader/Overlay").activeSelf || Find("Canvas/MainUI").activeSelf);
+        Assert.False(StoreShown("OfflineMode") || Find("PlayServices/Loader/Overlay").activeSelf || Find("Canvas/MainUI").activeSelf);
         Assert.True(Find("Canvas/ShopBackground").activeSelf && Find("Weapon").activeSelf);
         Assert.Equal("defaultHeavyWeapon", Current);
         Assert.Equal(Shown3D.WeaponName, Text("Title"));
-        Assert.True(Shown("AlreadyHave") && !Shown("Buy"));
+        Assert.True(StoreShown("AlreadyHave") && !StoreShown("Buy"));
         Assert.Equal("Armed", Text("Equip/Text"));
         Assert.Contains(Sent.Sent, e => e.Key == "Shop");
         Assert.Empty(Errors);
@@ -63,7 +63,7 @@ public class ShopTests : GameTest
         StandIn.Reachability = NetworkReachability.NotReachable;
         Run("click Canvas/MainUI/MenuButtons/Shop");
         Wait(3f);
-        Assert.True(Shown("OfflineMode"));
+        Assert.True(StoreShown("OfflineMode"));
         Assert.False(Shop.Loaded);
         Assert.Equal("defaultHeavyWeapon", Current);
     }
@@ -79,7 +79,7 @@ public class ShopTests : GameTest
         Assert.Equal(item.SKU, Current);
         Assert.True(item.Root3D.activeSelf && !Goods[1].Root3D.activeSelf);
         Assert.Equal(item.weapon.WeaponName, Text("Title"));
-        Assert.True(Shown("Buy") && !Shown("AlreadyHave") && !Shown("Equip"));
+        Assert.True(StoreShown("Buy") && !StoreShown("AlreadyHave") && !StoreShown("Equip"));
         Assert.Equal("$0.99", Text("Buy/Price"));
         float to = item.weapon.MaxRange;
         Assert.InRange(range.value, Math.Min(from, to), Math.Max(from, to));
@@ -104,12 +104,12 @@ public class ShopTests : GameTest
         Run("click " + Store + "Buy");
         Assert.Contains(Log, l => l == "Warning: UnityShop purchase of " + sku + " declined: PaymentDeclined");
         Assert.False(Shop.CheckIAP(sku));
-        Assert.True(Shown("Buy") && !Shown("AlreadyHave") && !Shown("Equip"));
+        Assert.True(StoreShown("Buy") && !StoreShown("AlreadyHave") && !StoreShown("Equip"));
 
         UnityPurchasing.CompleteTestPurchase(sku);
         Assert.Contains(Log, l => l == "UnityShop bought " + sku);
         Assert.True(Shop.CheckIAP(sku));
-        Assert.True(Shown("AlreadyHave") && !Shown("Buy") && Shown("Equip"));
+        Assert.True(StoreShown("AlreadyHave") && !StoreShown("Buy") && StoreShown("Equip"));
         Assert.Equal("Equip", Text("Equip/Text"));
         Assert.Empty(Errors);
     }
@@ -119,14 +119,14 @@ public class ShopTests : GameTest
     {
         EnterShop();
         string sku = Open(w => w.Attachments.Any(a => a.Type == Weapon.AttachmentType.Silencer) && w.Sights.Any(s => !Shop.CheckIAP("scope_" + s.Type)));
-        Assert.False(Shown("Back"));
+        Assert.False(StoreShown("Back"));
         Run("click " + Store + "Extras/Silencer/Buy");
         Assert.Equal("attachment_silencer", Current);
-        Assert.True(Shown("Back") && Shown("Buy") && !Shown("ClassSlot"));
+        Assert.True(StoreShown("Back") && StoreShown("Buy") && !StoreShown("ClassSlot"));
         Assert.Equal("Silencer", Text("Title"));
         Run("click " + Store + "Back");
         Assert.Equal(sku, Current);
-        Assert.False(Shown("Back"));
+        Assert.False(StoreShown("Back"));
         Run("click " + Store + "Extras/Sight/BuySight");
         Assert.StartsWith("scope_", Current);
         Assert.Equal(Shown3D.WeaponName, Text("Title"));
@@ -140,7 +140,7 @@ public class ShopTests : GameTest
     {
         EnterShop();
         string sku = Open(w => ForSale(w) && w.Slot == Weapon._Slot.HeavyWeapon);
-        Assert.False(Shown("Equip"));
+        Assert.False(StoreShown("Equip"));
         UnityPurchasing.CompleteTestPurchase(sku);
         Run("click " + Store + "Equip");
         Assert.Equal(sku, PlayerBinaryDataManager.WeaponsData.HeavyWeapon);
@@ -163,14 +163,14 @@ public class ShopTests : GameTest
         string sku = Open(w => w.Attachments.Any(a => a.Type == Weapon.AttachmentType.Silencer) && w.Sights.Any(s => !Shop.CheckIAP("scope_" + s.Type)));
         var toggle = Find(Store + "Extras/Silencer/Toggle").GetComponent<Toggle>();
         Assert.False(toggle.interactable);
-        Assert.True(Shown("Extras/Silencer/Buy") && Shown("Extras/Sight/BuySight"));
+        Assert.True(StoreShown("Extras/Silencer/Buy") && StoreShown("Extras/Sight/BuySight"));
         var dropdown = Find(Store + "Extras/Sight/Dropdown").GetComponent<Dropdown>();
         int listed = dropdown.options.Count;
 
         UnityPurchasing.CompleteTestPurchase("attachment_silencer");
         var scope = Shown3D.Sights.First(s => !Shop.CheckIAP("scope_" + s.Type)).Type;
         UnityPurchasing.CompleteTestPurchase("scope_" + scope);
-        Assert.True(toggle.interactable && !Shown("Extras/Silencer/Buy"));
+        Assert.True(toggle.interactable && !StoreShown("Extras/Silencer/Buy"));
         Assert.Equal(listed + 1, dropdown.options.Count);
         float weight = Shown3D.Weight;
         Run("toggle " + Store + "Extras/Silencer/Toggle on");
@@ -227,7 +227,7 @@ public class ShopTests : GameTest
             var w = Shown3D;
             int total = w.ClipSize * w.MaxClips;
             Assert.Equal(((int)(90f / (w.Spread * 0.2f + 1f) + 10f)).ToString(), Text("Stats/Accuracy/Bar/Value"));
-            Assert.Equal(w.Spread > 0f, Shown("Stats/Accuracy"));
+            Assert.Equal(w.Spread > 0f, StoreShown("Stats/Accuracy"));
             Assert.Equal(w.ClipSize + "/" + (total == 0 ? "∞" : total.ToString()), Text("Stats/Ammunition/Bar/Value"));
         }
         Assert.Empty(Errors);

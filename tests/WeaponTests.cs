@@ -7,7 +7,6 @@ using Xunit;
 /// <summary>The player's weapons in a level (jobs-gameplay.md G2, G9-G16, G19-G23, G44; jobs-tools.md T17).</summary>
 public class WeaponTests : GameTest
 {
-    static Agent_Human Agent { get { return Camera.main.GetComponent<Agent_Human>(); } }
     static Weapon Gun { get { return Agent.CurrentWeapon; } }
     static Transform Eye { get { return Camera.main.transform; } }
     static StatisticsManager Stats { get { return StatisticsManager.GetInstance(); } }

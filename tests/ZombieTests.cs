@@ -9,7 +9,6 @@ using Xunit;
 public class ZombieTests : GameTest
 {
     static IRespawner Respawner { get { return Dispather.GetInstance().Respawner; } }
-    static Transform Player { get { return Find("Player").transform; } }
     static Agent_Human Human { get { return Find("Player/Camera").GetComponent<Agent_Human>(); } }
     static StatisticsManager Stats { get { return StatisticsManager.GetInstance(); } }
     static AI_Agent_Enemy[] Active { get { return Object.FindObjectsOfType<AI_Agent_Enemy>(); } }
