@@ -27,7 +27,6 @@ namespace UnityEngine
         }
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
-        public int GetInstanceID() { return m_InstanceID; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
@@ -107,7 +106,6 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return FindAll(type, false).ToArray(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T), false).Cast<T>().ToArray(); }
 
         /// <summary>Objects of a type in loaded scenes; with includeAll also inactive ones and assets.</summary>
@@ -202,7 +200,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Invokes.Cancel(this, null); }
         public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-        public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -385,7 +382,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Snapshot(false).FirstOrDefault(g => g.activeInHierarchy && g.m_Tag == tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Snapshot(false).Where(g => g.activeInHierarchy && g.m_Tag == tag).ToArray(); }
     }
@@ -423,12 +419,6 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
-        }
         public IEnumerator GetEnumerator() { return m_Children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -498,7 +488,6 @@ namespace UnityEngine
                 return m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
             }
         }
-        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -512,9 +501,7 @@ namespace UnityEngine
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 v) { m_LocalPosition += v; }
         public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -535,7 +522,6 @@ namespace UnityEngine
             var dir = worldPosition - position;
             if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
         }
-        public void LookAt(Transform target) { LookAt(target.position); }
     }
 
     public sealed class RectTransform : Transform
@@ -696,7 +682,6 @@ namespace UnityEngine.Events
         {
             m_Persistent.Add(new Call { Target = target, Method = methodName, Argument = argument.Length > 0 ? argument : null });
         }
-        public int GetPersistentEventCount() { return m_Persistent.Count; }
 
         internal UnityEventBase CloneWith(Dictionary<Object, Object> map)
         {
@@ -727,7 +712,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
         public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke()
         {
             InvokePersistent(new object[0]);
@@ -740,7 +724,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });

@@ -276,7 +276,6 @@ namespace UnityEngine
             s_Entries.Add(new Entry { Owner = owner, Method = method, Time = UnityEngine.Time.time + delay, Repeat = repeat });
         }
         internal static void Cancel(MonoBehaviour owner, string method) { s_Entries.RemoveAll(e => e.Owner == owner && (method == null || e.Method == method)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_Entries.Any(e => e.Owner == owner && e.Method == method); }
         internal static void Clear() { s_Entries.Clear(); }
 
         internal static void Run()

@@ -375,7 +375,7 @@ namespace UnityEngine
 
         internal static (int, int) Key(Collider a, Collider b)
         {
-            int x = a.GetInstanceID(), y = b.GetInstanceID();
+            int x = a.m_InstanceID, y = b.m_InstanceID;
             return x < y ? (x, y) : (y, x);
         }
 

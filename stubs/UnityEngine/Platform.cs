@@ -60,7 +60,6 @@ namespace UnityEngine
 
         /// <summary>The stand-in cannot confirm the build's integrity, so it never reports genuine.</summary>
         public static bool genuine { get { return false; } }
-        public static bool genuineCheckAvailable { get { return true; } }
         public static bool isPlaying { get { return true; } }
         public static NetworkReachability internetReachability { get { return StandIn.Reachability; } }
 
@@ -196,9 +195,7 @@ namespace UnityEngine
         internal static void Clear() { s_Pressed.Clear(); s_Down.Clear(); s_Axes.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
         public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out var v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
     }
 
     public static class Screen

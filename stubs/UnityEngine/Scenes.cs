@@ -195,12 +195,10 @@ namespace UnityEngine.SceneManagement
         static readonly List<Request> s_Requests = new List<Request>();
 
         public static Scene GetActiveScene() { return new Scene(SceneData.Active); }
-        public static int sceneCount { get { return SceneData.Loaded.Count(); } }
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Queue(sceneBuildIndex, mode, sceneBuildIndex.ToString()); }
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Queue(SceneData.IndexOf(sceneName), mode, sceneName); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Queue(SceneData.IndexOf(sceneName), mode, sceneName); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return Queue(sceneBuildIndex, mode, sceneBuildIndex.ToString()); }
 
         static AsyncOperation Queue(int index, LoadSceneMode mode, string label)
         {
