@@ -26,7 +26,8 @@ pointer <path> down|drag|up [x y]
                           touch a control at screen pixel x y, move the finger, lift it (a joystick, a fire button)
 call <path> <Component>.<method> [args...]
                           call a public or [ContextMenu] method of a component (or GameObject) as an inspector
-                          button, a context menu or a UnityEvent does (bool/int/float/string args); prints its result
+                          button, a context menu or a UnityEvent does, or the editor's OnDrawGizmos
+                          (bool/int/float/string args); prints its result
 print                     show what the screen shows: the active texts, images and controls
 quit                      quit the game";
 
@@ -44,14 +45,14 @@ quit                      quit the game";
                     StandIn.RunSeconds(float.Parse(arg, Inv));
                     return "";
                 case "click":
-                    return Act(arg, go =>
+                    return Act(arg, go => Operate<Button>(go, arg, b =>
                     {
-                        var b = go.GetComponent<Button>();
-                        if (b == null) return "no button at " + arg;
-                        if (!b.interactable) return "button not interactable: " + arg;
+                        // A press lands on the topmost button over this one (an overlay such as a level's Lock), as the EventSystem's raycast does.
+                        var top = Ui.ActiveTree(go.transform).Select(t => t.GetComponent<Button>()).Last(x => x != null);
+                        if (top != b) return "the press lands on " + Ui.PathOf(top.transform) + ", which lies over " + arg;
                         b.onClick.Invoke();
                         return "";
-                    });
+                    }));
                 case "press":
                     StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
                     StandIn.Step(1);
@@ -63,11 +64,11 @@ quit                      quit the game";
                         return "";
                     }
                 case "slider":
-                    return Act(Before(arg), go => { go.GetComponent<Slider>().value = float.Parse(After(arg), Inv); return ""; });
+                    return Act(Before(arg), go => Operate<Slider>(go, Before(arg), c => { c.value = float.Parse(After(arg), Inv); return ""; }));
                 case "toggle":
-                    return Act(Before(arg), go => { go.GetComponent<Toggle>().isOn = After(arg) == "on"; return ""; });
+                    return Act(Before(arg), go => Operate<Toggle>(go, Before(arg), c => { c.isOn = After(arg) == "on"; return ""; }));
                 case "dropdown":
-                    return Act(Before(arg), go => { go.GetComponent<Dropdown>().value = int.Parse(After(arg), Inv); return ""; });
+                    return Act(Before(arg), go => Operate<Dropdown>(go, Before(arg), c => { c.value = int.Parse(After(arg), Inv); return ""; }));
                 case "call":
                     return Call(arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                 case "pointer":
@@ -103,9 +104,22 @@ quit                      quit the game";
             return result;
         }
 
+        /// <summary>Operates a control, unless it is not interactable: then the user cannot, as in Unity's UI.</summary>
+        static string Operate<T>(GameObject go, string path, Func<T, string> action) where T : Selectable
+        {
+            var control = go.GetComponent<T>();
+            string kind = typeof(T).Name.ToLowerInvariant();
+            if (control == null) return "no " + kind + " at " + path;
+            if (!control.interactable) return kind + " not interactable: " + path;
+            return action(control);
+        }
+
+        /// <summary>The messages the editor sends to scripts in a scene, which `call` reaches as it reaches public methods.</summary>
+        static readonly string[] EditorMessages = { "OnDrawGizmos" };
+
         /// <summary>
         /// `call`: the path is the longest run of words naming an object (names may hold spaces) followed by
-        /// Type.method; the first method of that name (public or [ContextMenu]) whose parameters take the arguments wins,
+        /// Type.method; the first method of that name (public, [ContextMenu] or an editor message) whose parameters take the arguments wins,
         /// string parameters last. One frame passes after the call.
         /// </summary>
         static string Call(string[] words)
@@ -113,14 +127,14 @@ quit                      quit the game";
             for (int i = words.Length - 1; i >= 1; i--)
             {
                 int dot = words[i].LastIndexOf('.');
-                var go = dot > 0 ? Ui.Find(string.Join(" ", words, 0, i)) : null;
+                var go = dot > 0 ? Ui.Find(string.Join(" ", words, 0, i).Trim('"')) : null;
                 if (go == null) continue;
                 string type = words[i].Substring(0, dot), name = words[i].Substring(dot + 1);
                 object target = type == "GameObject" ? go : go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == type);
                 if (target == null) return "no " + type + " on " + Ui.PathOf(go.transform);
                 var args = words.Skip(i + 1).ToArray();
                 var methods = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(m => m.Name == name && (m.IsPublic || m.IsDefined(typeof(ContextMenu), false)) && m.GetParameters().Length == args.Length)
+                    .Where(m => m.Name == name && (m.IsPublic || m.IsDefined(typeof(ContextMenu), false) || EditorMessages.Contains(m.Name)) && m.GetParameters().Length == args.Length)
                     .OrderBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string)));
                 foreach (var m in methods)
                 {
@@ -132,7 +146,7 @@ quit                      quit the game";
                     StandIn.Step(1);
                     return result == null ? "" : Convert.ToString(result, Inv);
                 }
-                return "no public or [ContextMenu] " + type + "." + name + " taking (" + string.Join(" ", args) + ")";
+                return "no public, [ContextMenu] or editor message " + type + "." + name + " taking (" + string.Join(" ", args) + ")";
             }
             return "call <path> <Component>.<method> [args...]: no object at that path";
         }

@@ -17,6 +17,7 @@ namespace Host
             var control = Add<UI_Control>(Node("UI_Control", null));
             var camera = Node("Main Camera", null, true, typeof(Camera), typeof(CaptureGameScreen));
             camera.tag = "MainCamera";
+            camera.GetComponent<CaptureGameScreen>().Effects = new MonoBehaviour[0]; // the menu camera has no image effects
 
             Add<Levels_Manager>(Node("Levels_Manager", null)).LevelDictionary = Levels.Dictionary();
             Node("LocalizationManager", null, true, typeof(LocalizationManager));
@@ -106,7 +107,9 @@ namespace Host
             template.button = entry.AddComponent<Button>();
             template.image = Img("Icon", entry.transform);
             template.text = Label("Name", entry.transform, "");
+            // The lock lies over the entry's button and takes the press while it is shown.
             var locked = Img("Lock", entry.transform).gameObject;
+            locked.AddComponent<Button>().interactable = false;
             Label("Text", locked.transform, "<Locked>");
             template.Lock = locked;
             var stars = Panel("Stars", entry.transform);
@@ -124,9 +127,11 @@ namespace Host
             var loginTip = Label("LoginTip", login.transform, "<SignIn>").gameObject;
             var logoutTip = Label("LogoutTip", login.transform, "<SignOut>").gameObject;
             logoutTip.SetActive(false);
+            // Shown only while signed in.
             var achievements = SignalButton("Achievements", gpgButtons.transform, "<Achievements>", Signal.GPG_AchievementsShow);
             var playersTop = Button("PlayersTop", gpgButtons.transform, "<PlayersTop>");
             var arenaTop = Button("ArenaTop", gpgButtons.transform, "<ArenaTop>");
+            foreach (var b in new[] { achievements, playersTop, arenaTop }) b.gameObject.SetActive(false);
             SignalButton("Info", gpgButtons.transform, "<Info>", Signal.GPG_ShowInfo);
 
             var userInfo = Panel("UserInfo", main);

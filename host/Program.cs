@@ -5,7 +5,7 @@ namespace Host
 {
     /// <summary>
     /// The stand-in Unity player: boots scene 0 and plays the game from commands on stdin, one a line.
-    /// Options: --data DIR (where saves and Log.csv go), --make-data (rewrite the data files under src/Resources/BinaryData).
+    /// Options: --data DIR (where saves and Log.csv go), --touch (run as a phone: on-screen sticks, no keys), --make-data (rewrite the data files under src/Resources/BinaryData).
     /// </summary>
     public static class Program
     {
@@ -15,6 +15,7 @@ namespace Host
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else if (args[i] == "--touch") StandIn.MobilePlatform = true;
                 else if (args[i] == "--make-data") { Game.Boot(); DataFiles.WriteAll(); return 0; }
                 else if (args[i] == "--help") { Console.WriteLine(Commands.Help); return 0; }
             }

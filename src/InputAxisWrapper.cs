@@ -15,7 +15,10 @@ public static class InputAxisWrapper
     /// </summary>
     public static bool EnableInput = true;
 
-    public static bool TouchInput;
+    /// <summary>
+    /// On touch devices: the axes come from the joysticks.
+    /// </summary>
+    public static bool TouchInput { get { return Application.isMobilePlatform; } }
 
     /// <summary>
     /// Held touches on the movement (left) and view (right) joysticks.
@@ -25,7 +28,7 @@ public static class InputAxisWrapper
     /// <summary>
     /// Set on touch devices: the movement joystick works only then, the keys only when it is clear.
     /// </summary>
-    public static bool DisableKeyboardInput;
+    public static bool DisableKeyboardInput { get { return Application.isMobilePlatform; } }
 
     /// <summary>
     /// "Horizontal", "Vertical", "Mouse X" or "Mouse Y".

@@ -44,10 +44,20 @@ public abstract class GameTest : IDisposable
     protected static Agent_Human Agent { get { return Find("Player/Camera").GetComponent<Agent_Human>(); } }
     protected static LoadGameplayComponent Loader { get { return LoadGameplayComponent.GetInstance(); } }
 
-    /// <summary>Starts the game, picks entry i of the menu's level list (or the "Arenas" list) and waits until the level is loaded.</summary>
+    /// <summary>
+    /// Starts the game, picks entry i of the menu's level list (or the "Arenas" list) and waits until the level is loaded;
+    /// the Street (entry 1) as a player who has completed the Lab, which unlocks it.
+    /// </summary>
     protected void StartLevel(int entry = 0, string list = "Levels")
     {
         Boot();
+        if (entry == 1)
+        {
+            var lab = PlayerBinaryDataManager.GetLevelData("L1");
+            lab.isCompleted = true;
+            PlayerBinaryDataManager.SetLevelData("L1", lab);
+            Boot();
+        }
         Run("click Canvas/MainUI/MenuButtons/" + list);
         Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[" + entry + "]");
         WaitLoaded();

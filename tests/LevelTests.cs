@@ -105,7 +105,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void G5_TheMovementStickMovesThePlayerOnlyWhenKeyboardInputIsDisabled()
+    public void G5_G6_TheSticksMoveAndTurnThePlayerOnlyOnATouchDevice()
     {
         StartLevel();
         const string stick = "pointer GameUI/InGameUI/MoveStick ";
@@ -118,7 +118,7 @@ public class LevelTests : GameTest
             Run(stick + "up 200 240");
 
             // A touch device: the sticks feed the axes and the keys are ignored.
-            InputAxisWrapper.TouchInput = InputAxisWrapper.DisableKeyboardInput = true;
+            StandIn.MobilePlatform = true;
             Run(stick + "down 200 200");
             Run(stick + "drag 200 240");
             Assert.True(InputAxisWrapper.LeftTouch && Find("GameUI/InGameUI/MoveStick/Base/Knob").activeSelf);
@@ -131,11 +131,16 @@ public class LevelTests : GameTest
             Run(stick + "up 200 240");
             Assert.Equal(0f, InputAxisWrapper.Vertical);
             Assert.False(Find("GameUI/InGameUI/MoveStick/Base").activeSelf);
+            Run("pointer GameUI/InGameUI/ViewStick down 600 300");
+            Run("pointer GameUI/InGameUI/ViewStick drag 700 300");
+            Wait(0.5f);
+            Assert.InRange(Player.eulerAngles.y, 10f, 90f);
         }
         finally
         {
-            InputAxisWrapper.TouchInput = InputAxisWrapper.DisableKeyboardInput = InputAxisWrapper.LeftTouch = false;
-            InputAxisWrapper.Vertical = 0f;
+            StandIn.MobilePlatform = false;
+            InputAxisWrapper.LeftTouch = InputAxisWrapper.RightTouch = false;
+            InputAxisWrapper.Vertical = InputAxisWrapper.MouseX = 0f;
         }
     }
 

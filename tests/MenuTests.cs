@@ -134,6 +134,11 @@ public class MenuTests : GameTest
         Assert.False(Shown(list + "[0]/Lock"));
         Assert.True(Shown(list + "[1]/Lock/Text"));
         Assert.True(Shown(list + "[3]/Lock") && !Shown(list + "[3]/Lock/Text"));
+        // The lock takes the press: neither locked entry starts.
+        Run("click " + list + "[1]");
+        Run("click " + list + "[3]");
+        Assert.Null(Levels.currentLevel);
+        Assert.True(Shown("Canvas/MainUI/LevelSelect"));
         Run("click Canvas/MainUI/MenuButtons/Arenas");
         Assert.True(Shown(list + "[2]") && !Shown(list + "[0]"));
         Run("click Canvas/MainUI/LevelSelect/Back");
@@ -149,6 +154,8 @@ public class MenuTests : GameTest
         Boot();
         Run("click Canvas/MainUI/MenuButtons/Levels");
         Assert.False(Shown("Canvas/MainUI/LevelSelect/Levels/Level(Clone)[1]/Lock"));
+        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[1]");
+        Assert.Equal("L2", Levels.currentLevel.ID);
     }
 
     [Fact]
@@ -323,6 +330,8 @@ public class MenuTests : GameTest
         Directory.SetCurrentDirectory(Dir);
         try
         {
+            Run("call Main Camera CaptureGameScreen.SetQuality true");
+            Assert.Equal(0, QualitySettings.antiAliasing);
             Find("Main Camera").GetComponent<CaptureGameScreen>().CaptureScreenshot();
             var png = File.ReadAllBytes(Directory.GetFiles(Path.Combine(Dir, "Screenshots"), "Screenshot_*.png").Single());
             Assert.Equal(Screen.width * 4, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);

@@ -163,6 +163,8 @@ public class ShopTests : GameTest
         string sku = Open(w => w.Attachments.Any(a => a.Type == Weapon.AttachmentType.Silencer) && w.Sights.Any(s => !Shop.CheckIAP("scope_" + s.Type)));
         var toggle = Find(Store + "Extras/Silencer/Toggle").GetComponent<Toggle>();
         Assert.False(toggle.interactable);
+        Assert.StartsWith("toggle not interactable", Run("toggle " + Store + "Extras/Silencer/Toggle on"));
+        Assert.False(toggle.isOn || PlayerBinaryDataManager.WeaponsData.GetSilencer(sku));
         Assert.True(StoreShown("Extras/Silencer/Buy") && StoreShown("Extras/Sight/BuySight"));
         var dropdown = Find(Store + "Extras/Sight/Dropdown").GetComponent<Dropdown>();
         int listed = dropdown.options.Count;

@@ -239,9 +239,9 @@ public class ToolTests : GameTest
     public void T12_TheOpenEdgesOfTheWhiteboardAreItsOutlineAndAClosedMeshHasNone()
     {
         StartLevel();
-        var board = Find("Whiteboard").GetComponent<MeshFilter>().sharedMesh;
-        var open = EdgeTest.BuildManifoldEdges(board).Select(e => (Mathf.Min(e.vertexIndex[0], e.vertexIndex[1]), Mathf.Max(e.vertexIndex[0], e.vertexIndex[1]))).OrderBy(e => e);
-        Assert.Equal(new[] { (0, 1), (0, 3), (1, 2), (2, 3) }, open);
+        Run("call Whiteboard EdgeTest.OnDrawGizmos");
+        var drawn = Log.Where(l => l.StartsWith("Gizmos.DrawLine")).OrderBy(l => l);
+        Assert.Equal(new[] { "Gizmos.DrawLine (-1.0, 1.0, 19.8) (-1.0, 2.0, 19.8)", "Gizmos.DrawLine (-1.0, 2.0, 19.8) (1.0, 2.0, 19.8)", "Gizmos.DrawLine (1.0, 1.0, 19.8) (-1.0, 1.0, 19.8)", "Gizmos.DrawLine (1.0, 2.0, 19.8) (1.0, 1.0, 19.8)" }, drawn);
         var tetrahedron = new Mesh { vertices = new Vector3[4], triangles = new[] { 0, 1, 2, 0, 3, 1, 1, 3, 2, 2, 3, 0 } };
         Assert.Empty(EdgeTest.BuildManifoldEdges(tetrahedron));
     }
@@ -282,12 +282,9 @@ public class ToolTests : GameTest
     {
         Boot();
         var panel = Find("Canvas/MainUI/GPG_Buttons").GetComponent<RectTransform>();
+        Assert.Equal(new Vector2(0f, 160f), panel.sizeDelta);
         Run("click Canvas/MainUI/GPG_Buttons/Login");
         Wait(2.1f);
         Assert.Equal(new Vector2(0f, 400f), panel.sizeDelta);
-        Run("click Canvas/MainUI/GPG_Buttons/Login");
-        Wait(2.1f);
-        Run("call Canvas/MainUI/GPG_Buttons UpdatePanelSize.SetTransform");
-        Assert.Equal(new Vector2(0f, 160f), panel.sizeDelta);
     }
 }

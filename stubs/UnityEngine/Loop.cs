@@ -24,6 +24,8 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static string LastOpenedUrl { get; internal set; }
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>The device is a phone or tablet (Application.isMobilePlatform); set by the host before the game starts.</summary>
+        public static bool MobilePlatform;
 
         /// <summary>Runs whole frames of the player loop.</summary>
         public static void Step(int frames = 1)

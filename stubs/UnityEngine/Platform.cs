@@ -61,6 +61,8 @@ namespace UnityEngine
         /// <summary>The stand-in cannot confirm the build's integrity, so it never reports genuine.</summary>
         public static bool genuine { get { return false; } }
         public static bool isPlaying { get { return true; } }
+        /// <summary>True when the host runs the player as a phone (StandIn.MobilePlatform).</summary>
+        public static bool isMobilePlatform { get { return StandIn.MobilePlatform; } }
         public static NetworkReachability internetReachability { get { return StandIn.Reachability; } }
 
         public static SystemLanguage systemLanguage

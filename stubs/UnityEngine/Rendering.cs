@@ -257,12 +257,11 @@ namespace UnityEngine
         public bool open { get; set; }
     }
 
-    /// <summary>Editor gizmos: the drawing state is kept, nothing is drawn.</summary>
+    /// <summary>Editor gizmos: the drawing state is kept, and each line is printed in world space instead of drawn.</summary>
     public static class Gizmos
     {
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static Color color { get; set; } = Color.white;
-        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { Debug.Log("Gizmos.DrawLine " + matrix.MultiplyPoint(from) + " " + matrix.MultiplyPoint(to)); }
     }
 
     public sealed class ParticleSystem : Component
