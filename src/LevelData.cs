@@ -20,8 +20,13 @@ public class LevelData
         /// Zero or less means none was saved and base health is used.
         /// </summary>
         public int Health;
+        /// <summary>
+        /// Medkits and grenades in reserve; the ones in hand are kept apart.
+        /// </summary>
         public int Medkits;
+        public int MedkitsInClip;
         public int Grenades;
+        public int GrenadesInClip;
         public int Batteries;
 
         /// <summary>

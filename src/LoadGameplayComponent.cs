@@ -106,9 +106,13 @@ public class LoadGameplayComponent : SingletonTemporary<LoadGameplayComponent>
             reference.WeaponSlots[1].SlotWeapon.Ammo = (int)reference.WeaponSlots[1].SlotWeapon.ClipSize;
         }
 
+        // The one in hand first, so that setting the reserve does not reload it.
+        reference.Medkit.Clip = lastCheckpoint.MedkitsInClip;
         reference.Medkit.Ammo = lastCheckpoint.Medkits;
+        reference.Grenade.Clip = lastCheckpoint.GrenadesInClip;
         reference.Grenade.Ammo = lastCheckpoint.Grenades;
         reference.Flashlight.Clip = lastCheckpoint.Batteries;
+        PlayerBinaryDataManager.UpdateUI();
                 
         if(lastCheckpoint.hasExtraWeapon)
         {

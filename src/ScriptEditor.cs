@@ -738,7 +738,9 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		checkpoint.CheckpointID = index;
 		checkpoint.Health = player.Health;
 		checkpoint.Medkits = player.Medkit.Ammo;
+		checkpoint.MedkitsInClip = player.Medkit.Clip;
 		checkpoint.Grenades = player.Grenade.Ammo;
+		checkpoint.GrenadesInClip = player.Grenade.Clip;
 		checkpoint.Batteries = player.Flashlight.Clip;
 		checkpoint.LightWeapon = player.WeaponSlots[0].SlotWeapon.GoogleIAPKey;
 		checkpoint.LightWeaponAmmoInClip = player.WeaponSlots[0].SlotWeapon.Clip;

@@ -146,6 +146,28 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void G4_ACheckpointGivesBackTheMedkitsAndGrenadesHeldInHandAndInReserve()
+    {
+        Resume("L1", 0);
+        // The script gives a medkit and two grenades at the exit; Checkpoint2 follows the assistant's death.
+        Place(0f, -2f);
+        Place(-14f, -2f);
+        Wait(3f);
+        Run("click Dialogue/DialogueBox/OK");
+        Wait(1f);
+        Assert.Equal(1, PlayerBinaryDataManager.GetLevelData("L1").Checkpoints.Last().CheckpointID);
+        Restart();
+        Run("click Canvas/MainUI/MenuButtons/Continue");
+        WaitLoaded();
+        Assert.Equal((1, 0, 1, 1), (Agent.Medkit.Clip, Agent.Medkit.Ammo, Agent.Grenade.Clip, Agent.Grenade.Ammo));
+        Assert.Equal(("1", "2"), (Text("GameUI/InGameUI/Medkit/Count"), Text("GameUI/InGameUI/Grenade/Count")));
+        Run("click GameUI/InGameUI/Medkit");
+        Wait(5f);
+        Assert.Equal(100, Agent.Health);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void G8_TheScriptShakesTheViewThenTurnsItToTheGate()
     {
         Resume("L2", 2);
