@@ -7,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// The zombie prefabs under Resources "New2" and the zombie objects of the level scenes: spawn points, a horde area
-    /// and, in the Lab, a civilian, a barricade and a corpse (issue #7).
+    /// and, in the Lab, a civilian, a barricade and a corpse.
     /// </summary>
     public static class EnemyPrefabs
     {

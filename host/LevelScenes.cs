@@ -3,7 +3,7 @@ using static Host.Ui;
 
 namespace Host
 {
-    /// <summary>Level scenes (story and arena) and the _MainGameplay scene with the player rig and HUD (issue #6).</summary>
+    /// <summary>Level scenes (story and arena) and the _MainGameplay scene with the player rig and HUD.</summary>
     public static class LevelScenes
     {
         /// <summary>Registers this part's scenes and assets (once per process): the levels after MainMenu, then _MainGameplay.</summary>

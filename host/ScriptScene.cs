@@ -9,7 +9,7 @@ using M = ScriptEditor.Methods;
 namespace Host
 {
     /// <summary>
-    /// Level scripts and the objects their steps name in the level scenes (issue #9). Each level's script starts with
+    /// Level scripts and the objects their steps name in the level scenes. Each level's script starts with
     /// steps that change nothing the player sees and then waits for the player's first use of something (the Lab's
     /// terminal, the Street's lift, the Yard's start post), so a level nobody plays through stays as its scene built it.
     /// </summary>

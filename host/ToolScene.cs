@@ -8,7 +8,7 @@ using LightmapType = Lightmap_Controller._LigtmapType;
 namespace Host
 {
     /// <summary>
-    /// The editor tools and rendering helpers as the level scenes hold them (issue #10): each level's light-probe
+    /// The editor tools and rendering helpers as the level scenes hold them: each level's light-probe
     /// generator with its baked probes and its lighting variants (Lightmap_Controller); in the Lab a whiteboard with a
     /// decal to snap onto it and an open-edge check, and a dummy with blob shadows; in the Yard a crate with an
     /// interaction marker. The editor runs the tools from inspector buttons and context menus; here `call` does.

@@ -7,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// Weapon prefabs under Resources "Weapons" (one per weapon key, with the legacy Animation clips and events their
-    /// code waits for), and the Weapons data rows (issues #6, #8). Effects and projectiles are in Effects.cs.
+    /// code waits for), and the Weapons data rows. Effects and projectiles are in Effects.cs.
     /// </summary>
     public static class WeaponPrefabs
     {
