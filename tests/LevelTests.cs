@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Sent = UnityEngine.Analytics.Analytics;
 
-/// <summary>Starting a level and the player's body in it (jobs-gameplay.md G1, G5-G7; jobs-menu.md M10-M12).</summary>
+/// <summary>Starting a level (list, New game, Continue) and the player's body in it: moving, looking, falls.</summary>
 public class LevelTests : GameTest
 {
     static Transform Camera { get { return Find("Player/Camera").transform; } }

@@ -6,7 +6,10 @@ using UnityEngine.UI;
 using Xunit;
 using Sent = UnityEngine.Analytics.Analytics;
 
-/// <summary>The main menu's jobs (jobs-menu.md), played from the host's start.</summary>
+/// <summary>
+/// The main menu's jobs (services, intro, texts, quality, music, the loader, the log, analytics, the level list, XP,
+/// sign-in, achievements, leaderboards, ads, links and exit, screenshots), played from the host's start.
+/// </summary>
 public class MenuTests : GameTest
 {
     static string Views() { return string.Join("|", Sent.Sent.Select(e => e.Key)); }

@@ -4,7 +4,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Saved progress and settings (PlayerBinaryDataManager), issue #3's jobs and rules.</summary>
+/// <summary>Saved progress and settings (PlayerBinaryDataManager): kept over a restart, wiped if tampered.</summary>
 public class SaveTests : GameTest
 {
     static PlayerBinaryDataManager.SettingsValues Settings { get { return PlayerBinaryDataManager.SettingsData; } }

@@ -9,7 +9,7 @@ using Sent = UnityEngine.Analytics.Analytics;
 
 /// <summary>
 /// The level scripts and what they drive: objectives, interactions, dialogue, checkpoints and the level's screens
-/// (jobs-gameplay.md G3, G4, G8, G30-G43; jobs-menu.md M13-M15, M17-M27, M46).
+/// (statistics and stars, game over, the end screen, pause, settings, tips).
 /// </summary>
 public class ScriptTests : GameTest
 {

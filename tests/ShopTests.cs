@@ -8,7 +8,10 @@ using UnityEngine.UI;
 using Xunit;
 using Sent = UnityEngine.Analytics.Analytics;
 
-/// <summary>The shop's jobs (jobs-menu.md §2.D) on UnityShop and the Unity IAP stand-in, played from the host's start.</summary>
+/// <summary>
+/// The shop's jobs (browsing, buying, equipping, attachments and sights) on UnityShop and the Unity IAP stand-in,
+/// played from the host's start.
+/// </summary>
 public class ShopTests : GameTest
 {
     const string Store = "Canvas/StoreUI/";

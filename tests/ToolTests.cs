@@ -5,8 +5,9 @@ using UnityEngine.Rendering;
 using Xunit;
 
 /// <summary>
-/// The editor tools and rendering helpers (jobs-tools.md T1-T14) on the level scenes' objects, run as the editor runs
-/// them (an inspector button, a context menu: the host's `call`), and the rules they rest on.
+/// The editor tools and rendering helpers (light probes, spawn points, lighting variants, blob shadows, markers,
+/// decals, open edges, pools) on the level scenes' objects, run as the editor runs them (an inspector button, a context
+/// menu: the host's `call`), and the rules they rest on.
 /// </summary>
 public class ToolTests : GameTest
 {

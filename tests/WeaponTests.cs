@@ -4,7 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The player's weapons in a level (jobs-gameplay.md G2, G9-G16, G19-G23, G44; jobs-tools.md T17).</summary>
+/// <summary>
+/// The player's weapons in a level: the loadout and its stats, damage, firing, reloading, switching, zooming, grenades,
+/// medkits, the flashlight and pickups.
+/// </summary>
 public class WeaponTests : GameTest
 {
     static Weapon Gun { get { return Agent.CurrentWeapon; } }

@@ -5,7 +5,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The zombies' jobs (jobs-gameplay.md G17, G18, G24-G29), played in a level started from the host.</summary>
+/// <summary>
+/// The zombies' jobs (spawning, chasing, biting, eating, breaking barricades, dying, crawling), played in a level
+/// started from the host.
+/// </summary>
 public class ZombieTests : GameTest
 {
     static IRespawner Respawner { get { return Dispather.GetInstance().Respawner; } }
