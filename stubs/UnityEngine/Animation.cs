@@ -30,7 +30,6 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
-        public float frameRate { get; set; } = 60f;
 
         /// <summary>The events, ordered by time (a copy, as in Unity).</summary>
         public AnimationEvent[] events
@@ -69,7 +68,7 @@ namespace UnityEngine
         public float time { get { return m_Time; } set { m_Time = value; m_Fresh = true; m_Gen++; } }
         public float normalizedTime { get { return length > 0f ? m_Time / length : 0f; } set { time = value * length; } }
 
-        /// <summary>Whether the state plays (Animation.IsPlaying); setting it keeps the time.</summary>
+        /// <summary>Whether the state plays; setting it keeps the time.</summary>
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; m_Gen++; } }
 
         internal void Begin(float from)
@@ -177,7 +176,6 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         AnimationClip m_Clip;
-        bool m_PlayAutomatically = true;
         List<AnimationClip> m_Clips = new List<AnimationClip>();
         List<string> m_Names = new List<string>();
         [NonSerialized] List<AnimationState> m_States = new List<AnimationState>();
@@ -192,8 +190,6 @@ namespace UnityEngine
                 if (value != null && !m_Clips.Contains(value)) AddClip(value, value.name);
             }
         }
-
-        public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
 
         /// <summary>States are runtime data: a copy made by Instantiate builds its own from the clip list.</summary>
         List<AnimationState> States
@@ -222,12 +218,6 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { return States.Any(s => s.enabled); } }
-
-        public bool IsPlaying(string name)
-        {
-            var s = this[name];
-            return s != null && s.enabled;
-        }
 
         public bool Play()
         {
@@ -281,7 +271,7 @@ namespace UnityEngine
 
         void OnEnable()
         {
-            if (m_PlayAutomatically && m_Clip != null) Play();
+            if (m_Clip != null) Play();
         }
 
         /// <summary>Frame loop hook (after Update): advances the playing states of Animations and Animators.</summary>
@@ -304,12 +294,6 @@ namespace UnityEngine
         public int shortNameHash { get; internal set; }
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            int h = Animator.StringToHash(name);
-            return h == fullPathHash || h == shortNameHash;
-        }
     }
 
     /// <summary>
@@ -351,18 +335,10 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { m_Params[id] = value; }
-        public void SetInteger(string name, int value) { m_Params[StringToHash(name)] = value; }
-        public void SetInteger(int id, int value) { m_Params[id] = value; }
         public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value ? 1f : 0f; }
         public void SetBool(int id, bool value) { m_Params[id] = value ? 1f : 0f; }
-        public void SetTrigger(string name) { SetBool(name, true); }
-        public void SetTrigger(int id) { SetBool(id, true); }
-        public void ResetTrigger(string name) { SetBool(name, false); }
-        public void ResetTrigger(int id) { SetBool(id, false); }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return m_Params.TryGetValue(id, out var v) ? v : 0f; }
-        public int GetInteger(string name) { return (int)GetFloat(name); }
-        public int GetInteger(int id) { return (int)GetFloat(id); }
         public bool GetBool(string name) { return GetFloat(name) != 0f; }
         public bool GetBool(int id) { return GetFloat(id) != 0f; }
 
