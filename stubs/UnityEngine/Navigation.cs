@@ -30,7 +30,6 @@ namespace UnityEngine
         internal Vector3[] m_Corners = new Vector3[0];
         public Vector3[] corners { get { return m_Corners; } }
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() { m_Corners = new Vector3[0]; }
     }
 
     public static class NavMesh
@@ -170,37 +169,17 @@ namespace UnityEngine
         public float speed { get; set; } = 3.5f;
         /// <summary>Degrees per second the agent turns towards its direction of travel.</summary>
         public float angularSpeed { get; set; } = 120f;
-        /// <summary>State only: the agent moves at its full speed at once.</summary>
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        /// <summary>State only: the agent stops at its destination without overshooting anyway.</summary>
-        public bool autoBraking { get; set; } = true;
         public bool updateRotation { get; set; } = true;
 
-        bool m_UpdatePosition = true;
-        [NonSerialized] Vector3 m_Position;
         [NonSerialized] Vector3 m_Destination;
         [NonSerialized] bool m_HasPath;
         [NonSerialized] bool m_IsStopped;
         [NonSerialized] Vector3 m_Velocity;
 
-        /// <summary>When false the agent moves only its own simulated position, not the transform.</summary>
-        public bool updatePosition
-        {
-            get { return m_UpdatePosition; }
-            set
-            {
-                if (m_UpdatePosition && !value) m_Position = transform.position;
-                m_UpdatePosition = value;
-            }
-        }
-
-        Vector3 Position { get { return m_UpdatePosition ? transform.position : m_Position; } }
+        Vector3 Position { get { return transform.position; } }
 
         public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
-        public bool hasPath { get { return m_HasPath; } }
-        /// <summary>Always false: paths are ready at once.</summary>
-        public bool pathPending { get { return false; } }
         public bool isStopped { get { return m_IsStopped; } set { m_IsStopped = value; } }
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         /// <summary>Distance left along the (straight) path; 0 without a path.</summary>
@@ -219,19 +198,6 @@ namespace UnityEngine
             if (!NavMesh.CalculatePath(Position, target, NavMesh.AllAreas, path)) return false;
             m_Destination = path.corners[path.corners.Length - 1];
             m_HasPath = true;
-            return true;
-        }
-
-        public void ResetPath() { m_HasPath = false; }
-
-        /// <summary>Moves the agent to the nearest navmesh point at newPosition, dropping its path.</summary>
-        public bool Warp(Vector3 newPosition)
-        {
-            if (!NavMesh.Nearest(newPosition, -1, NavMesh.kQueryRadius, out var point, out _)) return false;
-            m_Position = point;
-            if (m_UpdatePosition) transform.position = point;
-            m_HasPath = false;
-            m_Velocity = Vector3.zero;
             return true;
         }
 
@@ -263,8 +229,7 @@ namespace UnityEngine
             if (NavMesh.Nearest(next, -1, NavMesh.kQueryRadius, out var ground, out _)) next = ground;
             if (next == m_Destination) m_HasPath = false;
             m_Velocity = (next - pos) / dt;
-            m_Position = next;
-            if (m_UpdatePosition) transform.position = next;
+            transform.position = next;
             var flat = new Vector3(to.x, 0, to.z);
             if (updateRotation && flat.sqrMagnitude > 1e-8f)
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);

@@ -189,9 +189,8 @@ namespace UnityEngine
             AddForce((p - (explosionPosition - Vector3.up * upwardsModifier)).normalized * f, mode);
         }
 
-        /// <summary>Stops the body until a force, a velocity or WakeUp wakes it.</summary>
+        /// <summary>Stops the body until a force or a velocity wakes it.</summary>
         public void Sleep() { m_Sleeping = true; m_Velocity = m_AngularVelocity = m_Accel = m_AngularAccel = Vector3.zero; }
-        public void WakeUp() { m_Sleeping = false; }
 
         internal void Step(float dt, List<Physics.Entry> live, Dictionary<(int, int), KeyValuePair<Collider, Collider>> before, Dictionary<(int, int), KeyValuePair<Collider, Collider>> touching)
         {

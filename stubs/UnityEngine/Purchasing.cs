@@ -7,7 +7,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { NonConsumable }
 
-    public enum InitializationFailureReason { NoProductsAvailable }
+    public enum InitializationFailureReason { }
 
     public enum PurchaseFailureReason { PaymentDeclined }
 
@@ -100,15 +100,10 @@ namespace UnityEngine.Purchasing
 
         /// <summary>
         /// Starts the store with the builder's products and answers the listener at once: OnInitialized with a
-        /// controller listing them, or OnInitializeFailed(NoProductsAvailable) when there are none.
+        /// controller listing them.
         /// </summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (builder.m_Products.Count == 0)
-            {
-                listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-                return;
-            }
             s_Store = new Store(listener);
             foreach (var definition in builder.m_Products)
                 s_Store.products.m_ById[definition.id] = new Product(definition, new ProductMetadata(TestPrice));

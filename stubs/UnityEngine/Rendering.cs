@@ -25,7 +25,6 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView { get; set; } = 60f;
         public Rendering.OpaqueSortMode opaqueSortMode { get; set; }
 
         void OnEnable() { s_Enabled.Add(this); }
