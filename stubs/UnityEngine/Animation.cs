@@ -1,6 +1,6 @@
 // Stand-in for Unity's animation: AnimationClip and AnimationEvent, the legacy Animation component with its
 // AnimationStates (named clips played for their length, events sent as messages at their time) and the Animator
-// (parameters and the current state; no state machine). Nothing is posed: only time and events are kept.
+// (the current state; no state machine). Nothing is posed: only time and events are kept.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -297,7 +297,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Animator without a state machine: it keeps parameter values and the state last played (by hash). States the
+    /// Animator without a state machine: it keeps the state last played (by hash). States the
     /// host gave a clip (AddState) also run that clip's time and send its events.
     /// </summary>
     public class Animator : Behaviour
@@ -305,7 +305,6 @@ namespace UnityEngine
         List<string> m_StateNames = new List<string>();
         List<AnimationClip> m_StateClips = new List<AnimationClip>();
         float m_Speed = 1f;
-        [NonSerialized] Dictionary<int, float> m_Params = new Dictionary<int, float>();
         [NonSerialized] int m_Hash;
         [NonSerialized] string m_Name;
         [NonSerialized] AnimationState m_State;
@@ -332,15 +331,6 @@ namespace UnityEngine
         }
 
         static string ShortName(string name) { return name.Substring(name.LastIndexOf('.') + 1); }
-
-        public void SetFloat(string name, float value) { m_Params[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { m_Params[id] = value; }
-        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value ? 1f : 0f; }
-        public void SetBool(int id, bool value) { m_Params[id] = value ? 1f : 0f; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { return m_Params.TryGetValue(id, out var v) ? v : 0f; }
-        public bool GetBool(string name) { return GetFloat(name) != 0f; }
-        public bool GetBool(int id) { return GetFloat(id) != 0f; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
 
