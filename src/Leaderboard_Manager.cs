@@ -133,7 +133,6 @@ public class Leaderboard_Manager : MonoBehaviour
 		var selected = new[] { _timeSpan == "Today", _timeSpan == "Week", _timeSpan == "AllTime", _group == "Friends", _group == "Global" };
 		for (var i = 0; i < _colors.Count; i++)
 		{
-			if (_colors[i] == null) continue;
 			_colors[i].ElementColor = selected[i] ? SetUIColor.UIColor.MainColor : SetUIColor.UIColor.WhiteColor;
 			_colors[i].UpdateUIColor();
 		}

@@ -60,8 +60,7 @@ public class Lightmap_Controller : SingletonTemporary<Lightmap_Controller>{
 		// Night loads "LabNight".
 		var data = BinarySerializer.DeserializeResources (gameObject.scene.name + Lightmaps [index].LightmapType.ToString (), true) as BinaryLightProbes;
 
-		if (data != null)
-			LightmapSettings.lightProbes.bakedProbes = Serializer.DeSerializeSH (data.ProbesValues) ;
+		LightmapSettings.lightProbes.bakedProbes = Serializer.DeSerializeSH (data.ProbesValues) ;
 	}
 
 	void LoadTextures (int index)

@@ -161,7 +161,6 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		if (binaryScript == null)
 		{
 			Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "Cannot find Level GameScript" }); ;
-			return;
 		}
 
 

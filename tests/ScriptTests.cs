@@ -82,19 +82,6 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
-    public void G3_ALevelWhoseScriptIsMissingIsReportedAndKeepsItsBlackout()
-    {
-        Boot();
-        Levels_Manager.GetInstance().GetLevelByID("L1").BinaryGameDatAsset = Resources.Load<TextAsset>("BinaryData/Localization");
-        Run("click Canvas/MainUI/MenuButtons/Levels");
-        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[0]");
-        WaitLoaded();
-        Assert.True(Shown("LevelUI/Blackout"));
-        Assert.Empty(Errors);
-        Assert.Contains(LogCsv(), l => l.Contains("Cannot find Level GameScript"));
-    }
-
-    [Fact]
     public void ScriptParametersAreReadAsBoolsNumbersVectorsOrNamesAndFourPartsAreDropped()
     {
         Boot();

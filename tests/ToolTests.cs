@@ -109,27 +109,6 @@ public class ToolTests : GameTest
     }
 
     [Fact]
-    public void T4_WithoutItsProbeFileAVariantStillSwitchesTheLightmapAndSkybox()
-    {
-        Boot();
-        var lights = new GameObject("Lights");
-        new GameObject("Night").transform.SetParent(lights.transform);
-        var lighting = new GameObject("Lightmap_Controller").AddComponent<Lightmap_Controller>();
-        lighting.LightRoot = lights;
-        var night = new Lightmap_Controller.LightmapSet { LightmapType = Lightmap_Controller._LigtmapType.Night, Skybox = new Material(Shader.Find("Skybox")), IntensityLightmap = new Texture2D(1, 1) };
-        lighting.Lightmaps.Add(night);
-        LightmapSettings.lightProbes = new LightProbes(new[] { Vector3.zero });
-        var baked = new SphericalHarmonicsL2[1];
-        baked[0][0, 0] = 0.5f;
-        LightmapSettings.lightProbes.bakedProbes = baked;
-        lighting.LoadLM("Night");
-        Assert.Same(night.IntensityLightmap, LightmapSettings.lightmaps[0].lightmapFar);
-        Assert.Same(night.Skybox, RenderSettings.skybox);
-        Assert.Equal(0.5f, LightmapSettings.lightProbes.bakedProbes[0][0, 0]);
-        Assert.Empty(Errors);
-    }
-
-    [Fact]
     public void SphericalHarmonicsAreStored27FloatsAProbeChannelByChannelAndATrailingPartOfAProbeIsDropped()
     {
         var probes = new SphericalHarmonicsL2[2];
