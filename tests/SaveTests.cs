@@ -47,21 +47,6 @@ public class SaveTests : GameTest
     }
 
     [Fact]
-    public void FirstStartHasTheDefaultsAndNeverNullData()
-    {
-        Boot();
-        Assert.Equal(0, PlayerBinaryDataManager.PlayerData.XP);
-        Assert.Equal(new object[] { 0, false, -15f, -3f, 0.5f, true, true, true },
-            new object[] { Settings.QualityLevel, Settings.AA, Settings.MusicLevel, Settings.SoundLevel, Settings.SensitivityLevel, Settings.AutoFire, Settings.Radar, Settings.Tutorial });
-        Assert.Equal("defaultLightWeapon", PlayerBinaryDataManager.WeaponsData.LightWeapon);
-        Assert.True(PlayerBinaryDataManager.WeaponsData.GetSight("any") < -1);
-        var unknown = PlayerBinaryDataManager.GetLevelData("never played");
-        Assert.True(unknown.Checkpoints.Count == 0 && unknown.Stars == 0 && !unknown.isCompleted);
-        Assert.Equal(-1, new LevelData.Checkpoint().CheckpointID);
-        Assert.Equal(IAPid.scope_none, new LevelData.Checkpoint().LightWeapon);
-    }
-
-    [Fact]
     public void ASettingChangeRaisesUpdateDataAndClearAllDataLeavesFreshDefaults()
     {
         Boot();

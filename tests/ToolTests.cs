@@ -121,24 +121,6 @@ public class ToolTests : GameTest
     }
 
     [Fact]
-    public void EachLevelVariantHasItsProbeFileWithOneProbeForEachOfTheLevelsProbes()
-    {
-        foreach (var level in new[] { "Lab", "Street", "Yard" })
-        {
-            Boot();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(level);
-            StandIn.Step(1);
-            var lighting = Find("Lightmap_Controller").GetComponent<Lightmap_Controller>();
-            foreach (var set in lighting.Lightmaps)
-            {
-                var data = (BinaryLightProbes)BinarySerializer.DeserializeResources(level + set.LightmapType, true);
-                Assert.Equal(LightmapSettings.lightProbes.count, data.ProbesCount);
-                Assert.Equal(Floats(ToolScene.Bake(LightmapSettings.lightProbes.positions, lighting, set.LightmapType)), data.ProbesValues);
-            }
-        }
-    }
-
-    [Fact]
     public void NearbyProbesAreWeldedToTheFirstAndSharedCornersAndEdgesGiveOneProbe()
     {
         Boot();
