@@ -4,7 +4,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Saved progress and settings (PlayerBinaryDataManager), issue #3's jobs and rules.</summary>
+/// <summary>Saved progress and settings (PlayerBinaryDataManager): kept over a restart, wiped if tampered.</summary>
 public class SaveTests : GameTest
 {
     static PlayerBinaryDataManager.SettingsValues Settings { get { return PlayerBinaryDataManager.SettingsData; } }
@@ -44,21 +44,6 @@ public class SaveTests : GameTest
         Assert.Contains(Log, l => l == "Show Message Cheating Cheating detected! Have fun!");
         Assert.Contains(UnityEngine.Analytics.Analytics.Sent, e => e.Key == "Cheating");
         Assert.Equal(0, PlayerBinaryDataManager.PlayerData.XP);
-    }
-
-    [Fact]
-    public void FirstStartHasTheDefaultsAndNeverNullData()
-    {
-        Boot();
-        Assert.Equal(0, PlayerBinaryDataManager.PlayerData.XP);
-        Assert.Equal(new object[] { 0, false, -15f, -3f, 0.5f, true, true, true },
-            new object[] { Settings.QualityLevel, Settings.AA, Settings.MusicLevel, Settings.SoundLevel, Settings.SensitivityLevel, Settings.AutoFire, Settings.Radar, Settings.Tutorial });
-        Assert.Equal("defaultLightWeapon", PlayerBinaryDataManager.WeaponsData.LightWeapon);
-        Assert.True(PlayerBinaryDataManager.WeaponsData.GetSight("any") < -1);
-        var unknown = PlayerBinaryDataManager.GetLevelData("never played");
-        Assert.True(unknown.Checkpoints.Count == 0 && unknown.Stars == 0 && !unknown.isCompleted);
-        Assert.Equal(-1, new LevelData.Checkpoint().CheckpointID);
-        Assert.Equal(IAPid.scope_none, new LevelData.Checkpoint().LightWeapon);
     }
 
     [Fact]

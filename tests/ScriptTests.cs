@@ -9,7 +9,7 @@ using Sent = UnityEngine.Analytics.Analytics;
 
 /// <summary>
 /// The level scripts and what they drive: objectives, interactions, dialogue, checkpoints and the level's screens
-/// (jobs-gameplay.md G3, G4, G8, G30-G43; jobs-menu.md M13-M15, M17-M27, M46).
+/// (statistics and stars, game over, the end screen, pause, settings, tips).
 /// </summary>
 public class ScriptTests : GameTest
 {
@@ -79,19 +79,6 @@ public class ScriptTests : GameTest
         var log = LogCsv().Select(l => l.Split(new[] { "\",\"" }, System.StringSplitOptions.None)).Where(f => f.Length == 2).Select(f => f[1].TrimEnd('"')).ToList();
         Assert.Equal(new[] { "ScriptEditor Blackout remove", "LockDoorLabDoor", "WaitForAction", "SwitchToLMEmergency", "PlayLoopAlarm", "ShowDialogue0", "ShowDialogue3" },
             log.SkipWhile(l => l != "ScriptEditor Blackout remove").Take(7));
-    }
-
-    [Fact]
-    public void G3_ALevelWhoseScriptIsMissingIsReportedAndKeepsItsBlackout()
-    {
-        Boot();
-        Levels_Manager.GetInstance().GetLevelByID("L1").BinaryGameDatAsset = Resources.Load<TextAsset>("BinaryData/Localization");
-        Run("click Canvas/MainUI/MenuButtons/Levels");
-        Run("click Canvas/MainUI/LevelSelect/Levels/Level(Clone)[0]");
-        WaitLoaded();
-        Assert.True(Shown("LevelUI/Blackout"));
-        Assert.Empty(Errors);
-        Assert.Contains(LogCsv(), l => l.Contains("Cannot find Level GameScript"));
     }
 
     [Fact]

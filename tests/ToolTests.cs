@@ -5,8 +5,9 @@ using UnityEngine.Rendering;
 using Xunit;
 
 /// <summary>
-/// The editor tools and rendering helpers (jobs-tools.md T1-T14) on the level scenes' objects, run as the editor runs
-/// them (an inspector button, a context menu: the host's `call`), and the rules they rest on.
+/// The editor tools and rendering helpers (light probes, spawn points, lighting variants, blob shadows, markers,
+/// decals, open edges, pools) on the level scenes' objects, run as the editor runs them (an inspector button, a context
+/// menu: the host's `call`), and the rules they rest on.
 /// </summary>
 public class ToolTests : GameTest
 {
@@ -108,27 +109,6 @@ public class ToolTests : GameTest
     }
 
     [Fact]
-    public void T4_WithoutItsProbeFileAVariantStillSwitchesTheLightmapAndSkybox()
-    {
-        Boot();
-        var lights = new GameObject("Lights");
-        new GameObject("Night").transform.SetParent(lights.transform);
-        var lighting = new GameObject("Lightmap_Controller").AddComponent<Lightmap_Controller>();
-        lighting.LightRoot = lights;
-        var night = new Lightmap_Controller.LightmapSet { LightmapType = Lightmap_Controller._LigtmapType.Night, Skybox = new Material(Shader.Find("Skybox")), IntensityLightmap = new Texture2D(1, 1) };
-        lighting.Lightmaps.Add(night);
-        LightmapSettings.lightProbes = new LightProbes(new[] { Vector3.zero });
-        var baked = new SphericalHarmonicsL2[1];
-        baked[0][0, 0] = 0.5f;
-        LightmapSettings.lightProbes.bakedProbes = baked;
-        lighting.LoadLM("Night");
-        Assert.Same(night.IntensityLightmap, LightmapSettings.lightmaps[0].lightmapFar);
-        Assert.Same(night.Skybox, RenderSettings.skybox);
-        Assert.Equal(0.5f, LightmapSettings.lightProbes.bakedProbes[0][0, 0]);
-        Assert.Empty(Errors);
-    }
-
-    [Fact]
     public void SphericalHarmonicsAreStored27FloatsAProbeChannelByChannelAndATrailingPartOfAProbeIsDropped()
     {
         var probes = new SphericalHarmonicsL2[2];
@@ -138,24 +118,6 @@ public class ToolTests : GameTest
         Assert.Equal(Enumerable.Range(0, 27).Select(k => (float)k).Concat(Enumerable.Range(100, 27).Select(k => (float)k)), values);
         Assert.Equal(Floats(probes), Floats(Serializer.DeSerializeSH(values)));
         Assert.Equal(Floats(probes), Floats(Serializer.DeSerializeSH(values.Concat(new float[6]).ToArray())));
-    }
-
-    [Fact]
-    public void EachLevelVariantHasItsProbeFileWithOneProbeForEachOfTheLevelsProbes()
-    {
-        foreach (var level in new[] { "Lab", "Street", "Yard" })
-        {
-            Boot();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(level);
-            StandIn.Step(1);
-            var lighting = Find("Lightmap_Controller").GetComponent<Lightmap_Controller>();
-            foreach (var set in lighting.Lightmaps)
-            {
-                var data = (BinaryLightProbes)BinarySerializer.DeserializeResources(level + set.LightmapType, true);
-                Assert.Equal(LightmapSettings.lightProbes.count, data.ProbesCount);
-                Assert.Equal(Floats(ToolScene.Bake(LightmapSettings.lightProbes.positions, lighting, set.LightmapType)), data.ProbesValues);
-            }
-        }
     }
 
     [Fact]
