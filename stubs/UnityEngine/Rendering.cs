@@ -260,7 +260,7 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static void DrawLine(Vector3 from, Vector3 to) { Debug.Log("Gizmos.DrawLine " + matrix.MultiplyPoint(from) + " " + matrix.MultiplyPoint(to)); }
+        public static void DrawLine(Vector3 from, Vector3 to) { Debug.Log("Gizmos.DrawLine " + matrix.MultiplyPoint3x4(from) + " " + matrix.MultiplyPoint3x4(to)); }
     }
 
     public sealed class ParticleSystem : Component
