@@ -56,12 +56,6 @@ public class ScriptTests : GameTest
         Wait(hold);
     }
 
-    /// <summary>Waits for the script to reach a step (a goal, a timer), for up to some seconds.</summary>
-    void WaitFor(string step, float seconds)
-    {
-        for (float t = 0f; t < seconds && Step != step; t += 0.1f) Wait(0.1f);
-    }
-
     [Fact]
     public void G3_TheScriptRunsStepByStepFromThePlayersFirstAction()
     {
