@@ -60,7 +60,8 @@ namespace Host
 
         /// <summary>
         /// The body (tag Player) that CharacterMoveAndLook moves, with the camera (tag MainCamera) that carries the
-        /// player's Agent_Human; fall damage sent to the body reaches it through DamageRedirect.
+        /// player's Agent_Human; fall damage sent to the body reaches it through DamageRedirect. The untagged Body
+        /// collider, shaped as the controller, is what the Rigidbody lands with once death disables the controller.
         /// </summary>
         static Agent_Human BuildPlayer(Transform hud, out CharacterMoveAndLook move, out GameObject radarCamera)
         {
@@ -73,6 +74,10 @@ namespace Host
             cc.radius = 0.4f;
             cc.center = new Vector3(0f, -0.7f, 0f);
             root.AddComponent<Rigidbody>().isKinematic = true;
+            var body = Node("Body", root.transform, true, typeof(CapsuleCollider)).GetComponent<CapsuleCollider>();
+            body.height = cc.height;
+            body.radius = cc.radius;
+            body.center = cc.center;
             move = root.AddComponent<CharacterMoveAndLook>();
             move.Speed = 4f;
             move.VerticalClamp = 80f;

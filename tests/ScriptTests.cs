@@ -480,6 +480,8 @@ public class ScriptTests : GameTest
     public void G39_DeathEndsInGameOverWithoutStarsAndAbortingShowsTheEndScreen()
     {
         StartLevel();
+        var body = Find("Player").transform;
+        Quaternion standing = body.rotation;
         Agent.TakeDamage(30);
         Assert.Equal(1, Stats.Bites);
         Agent.TakeDamage(80);
@@ -487,6 +489,9 @@ public class ScriptTests : GameTest
         Assert.True(Shown("GameUI/DieUI"));
         Assert.False(Shown("Player/Camera/WeaponCamera"));
         Wait(5f);
+        // The dead body rests on the Lab's floor (its top at y 0, the body's feet 1.6 below its root), turned by the push.
+        Assert.InRange(body.position.y, 1.55f, 1.65f);
+        Assert.True(Quaternion.Angle(standing, body.rotation) > 0f);
         Assert.True(Shown("EndUI/GameOver") && Shown("EndUI/Statistics") && !Shown("GameUI"));
         Wait(3f);
         Assert.False(Shown("EndUI/Statistics/Stars") || Shown("EndUI/Statistics/TopText"));
