@@ -177,14 +177,12 @@ namespace UnityEngine
         [NonSerialized] bool m_IsStopped;
         [NonSerialized] Vector3 m_Velocity;
 
-        Vector3 Position { get { return transform.position; } }
-
         public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
         public bool isStopped { get { return m_IsStopped; } set { m_IsStopped = value; } }
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         /// <summary>Distance left along the (straight) path; 0 without a path.</summary>
-        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(Position, m_Destination) : 0f; } }
-        public bool isOnNavMesh { get { return isActiveAndEnabled && NavMesh.Nearest(Position, -1, NavMesh.kQueryRadius, out _, out _); } }
+        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
+        public bool isOnNavMesh { get { return isActiveAndEnabled && NavMesh.Nearest(transform.position, -1, NavMesh.kQueryRadius, out _, out _); } }
 
         /// <summary>Paths from the agent to target (to the nearest reachable point when the target's region differs).</summary>
         public bool SetDestination(Vector3 target)
@@ -195,7 +193,7 @@ namespace UnityEngine
                 return false;
             }
             var path = new NavMeshPath();
-            if (!NavMesh.CalculatePath(Position, target, NavMesh.AllAreas, path)) return false;
+            if (!NavMesh.CalculatePath(transform.position, target, NavMesh.AllAreas, path)) return false;
             m_Destination = path.corners[path.corners.Length - 1];
             m_HasPath = true;
             return true;
@@ -222,7 +220,7 @@ namespace UnityEngine
         {
             m_Velocity = Vector3.zero;
             if (!m_HasPath || m_IsStopped) return;
-            Vector3 pos = Position, to = m_Destination - pos;
+            Vector3 pos = transform.position, to = m_Destination - pos;
             float dist = to.magnitude;
             if (dist <= stoppingDistance) return;
             Vector3 next = speed * dt >= dist ? m_Destination : pos + to * (speed * dt / dist);
