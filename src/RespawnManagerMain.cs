@@ -47,6 +47,8 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
         {
             PutBack(aiagents[i].gameObject, aiagents[i].pool);
         }
+
+        _despawnQueue.Clear();
     }
 
     NewAI.AIUnitState _state;
@@ -284,8 +286,8 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
 
                 _mobSpawnPoint = _mobQueue[_mobQueue.Count - 1];
 
-                // Drops disallowed points from the newest end but always keeps the last one, so
-                // the queue cannot become empty here.
+                // Drops disallowed points from the newest end but always keeps the last one; when
+                // that one is disallowed too, no horde spawns and the timer starts again.
                 while(!_mobSpawnPoint.allowed && _mobQueue.Count > 1)
                 {
                         _mobQueue.RemoveAt(_mobQueue.Count - 1);
@@ -293,7 +295,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
                         _mobSpawnPoint = _mobQueue[_mobQueue.Count - 1];
                 }
 
-                if (_mobQueue.Count <= 0)
+                if (_mobQueue.Count <= 0 || !_mobSpawnPoint.allowed)
                 {
                     _mobInterval = MobTimer;
                     return;
@@ -513,7 +515,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
 
             _spawnQueue.Sort((SpawnPoint s1, SpawnPoint s2) =>
             {
-                return Mathf.Abs(s1.MagnitudeFromStart - distanceFromPlayer) > Mathf.Abs(s2.MagnitudeFromStart - distanceFromPlayer) ? 1 : -1;
+                return Mathf.Abs(s1.MagnitudeFromStart - distanceFromPlayer).CompareTo(Mathf.Abs(s2.MagnitudeFromStart - distanceFromPlayer));
             });
 
             _mobSpawnPoint = _spawnQueue[_spawnQueue.Count - 1];

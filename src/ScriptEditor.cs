@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -350,6 +351,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 			case ScriptEditor.Methods.ResetPlayerItems:
 			case ScriptEditor.Methods.DisableMoving:
 			case ScriptEditor.Methods.EnableMoving:
+			case ScriptEditor.Methods.InifinityAmmo:
 			case ScriptEditor.Methods.InfinityFlashlight:
 			case ScriptEditor.Methods.StartSpawn:
 			case ScriptEditor.Methods.StopSpawn:
@@ -387,14 +389,14 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		{
 			case 0:
 			case 1:
-				// Contains, not equality, is used here, so any single argument that includes the
-				// text "true" or "false", such as an object name, becomes a bool.
-				if (input.Contains("true"))
+				// Only the whole argument "true" or "false" becomes a bool; an object name that
+				// includes that text stays a string.
+				if (input == "true")
 				{
 					LevelScript.Add(new ScriptEntry(method_name, true, isskipable));
 					break;
 				}
-				if (input.Contains("false"))
+				if (input == "false")
 				{
 					LevelScript.Add(new ScriptEntry(method_name, false, isskipable));
 					break;
@@ -406,16 +408,16 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 					LevelScript.Add(new ScriptEntry(method_name, inputWithCase, isskipable));
 					break;
 				}
-				LevelScript.Add(new ScriptEntry(method_name, Convert.ToSingle(input), isskipable));
+				LevelScript.Add(new ScriptEntry(method_name, Convert.ToSingle(input, CultureInfo.InvariantCulture), isskipable));
 				break;
 			case 2:
 				// Vector parts go straight to Convert.ToSingle with no pattern check, so an entry
 				// that cannot be read as a number throws while the script is being parsed.
-				data = new Vector2(Convert.ToSingle(input.Split(new char[] { ',' })[0]), Convert.ToSingle(input.Split(new char[] { ',' })[1]));
+				data = new Vector2(Convert.ToSingle(input.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture), Convert.ToSingle(input.Split(new char[] { ',' })[1], CultureInfo.InvariantCulture));
 				LevelScript.Add(new ScriptEntry(method_name, data, isskipable));
 				break;
 			case 3:
-				data = new Vector3(Convert.ToSingle(input.Split(new char[] { ',' })[0]), Convert.ToSingle(input.Split(new char[] { ',' })[1]), Convert.ToSingle(input.Split(new char[] { ',' })[2]));
+				data = new Vector3(Convert.ToSingle(input.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture), Convert.ToSingle(input.Split(new char[] { ',' })[1], CultureInfo.InvariantCulture), Convert.ToSingle(input.Split(new char[] { ',' })[2], CultureInfo.InvariantCulture));
 				LevelScript.Add(new ScriptEntry(method_name, data, isskipable));
 				break;
 		}		
@@ -600,7 +602,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 	private void LookAtSlow(string ObjectName)
 	{
 		Vector3 direction = GameObject.Find(ObjectName).transform.position;
-		CharacterMoveAndLook.GetInstance().LookAt(direction, false, false);
+		CharacterMoveAndLook.GetInstance().LookAt(direction, true, false);
 	}
 
 	private void LookAt(string ObjectName)
@@ -836,7 +838,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		GameObject gameObject = GameObject.Find(ObjectName);
 		if (gameObject == null)
 		{
-			gameObject = GameObject.Find("_Interaction").transform.FindChild(ObjectName).gameObject;
+			gameObject = GameObject.Find("05_Interaction").transform.FindChild(ObjectName).gameObject;
 		}
 		gameObject.SetActive(false);
 		NextStep();

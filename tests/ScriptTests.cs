@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Host;
@@ -83,12 +84,15 @@ public class ScriptTests : GameTest
         go.SetActive(false);
         var editor = go.AddComponent<ScriptEditor>();
         var parse = typeof(ScriptEditor).GetMethod("Parse", Private);
+        // Numbers are read the same on a device whose locale writes a decimal comma.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         parse.Invoke(editor, new object[] { ScriptEditor.Methods.Comment, "a note" });
         foreach (var p in new[] { "", "true", "TrueGate", "Gate", "2.5", "-1", "1,2", "1, 2, 3", "1,2,3,4" })
             parse.Invoke(editor, new object[] { ScriptEditor.Methods.GoTo, p });
         parse.Invoke(editor, new object[] { ScriptEditor.Methods.LockDoor, "Gate" });
         var steps = Ui.Get<List<ScriptEditor.ScriptEntry>>(editor, "LevelScript");
-        Assert.Equal(new object[] { null, true, true, "Gate", 2.5f, "-1", new Vector2(1f, 2f), new Vector3(1f, 2f, 3f), "Gate" }, steps.Select(s => s.Data));
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Assert.Equal(new object[] { null, true, "TrueGate", "Gate", 2.5f, "-1", new Vector2(1f, 2f), new Vector3(1f, 2f, 3f), "Gate" }, steps.Select(s => s.Data));
         // Only steps that change the world are replayed when a checkpoint loads.
         Assert.Equal(new[] { true, true, true, true, true, true, true, true, false }, steps.Select(s => s.isSkippable));
     }

@@ -93,6 +93,18 @@ public class ZombieTests : GameTest
     }
 
     [Fact]
+    public void G25_MorePointsQueuedThanTheCapAtEqualDistancesAreSortedAndSpawnFrom()
+    {
+        StartLevel();
+        var queue = Field<List<SpawnPoint>>(Respawner, "_spawnQueue");
+        for (int i = 0; i < 16; i++) Respawner.Spawn(queue[0]);
+        Respawner.StartSpawn();
+        Wait(1f);
+        Assert.NotEmpty(Active);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void SpawnsKeepFifteenMetresFromThePlayerAndOutOfHisSight()
     {
         StartLevel();
@@ -126,6 +138,12 @@ public class ZombieTests : GameTest
         Assert.True(hunter.gameObject.activeSelf);
         Assert.False(idler.gameObject.activeSelf);
         Assert.Empty(Field<List<AI_Agent_Enemy>>(Respawner, "_despawnQueue"));
+        // Despawning all at once also drops the ones still queued, so none goes back to its pool twice.
+        Respawner.Despawn(SpawnAt("SpawnPoint1"));
+        Respawner.DespawnAll();
+        Wait(0.2f);
+        Assert.Empty(Active);
+        Assert.Equal(0, Field<int>(Respawner, "_currentActive"));
     }
 
     [Fact]
