@@ -11,7 +11,7 @@ public class InteractionTarget_Door : InteractionTarget
 	[SerializeField]
 	private _State State = _State.Close;
 
-	private int RotationDirection;
+	private int RotationDirection = 1;
 
 	[SerializeField]
 	private bool _isLocked;
@@ -200,9 +200,12 @@ public class InteractionTarget_Door : InteractionTarget
 			}
 			CallDelay = 0;
 
-			Interactable = true;
-			SetButtonsMaterial(Unlocked);
+			Interactable = !_isLocked;
+			SetButtonsMaterial(_isLocked ? Locked : Unlocked);
 		}
+
+		// The space behind shows from the moment the door starts to move.
+		Portal.open = true;
 
 		while (time < 1)
 		{
@@ -271,6 +274,8 @@ public class InteractionTarget_Door : InteractionTarget
 
 		SetObjectsTransforms();
 		time = 0;
+		// Only once fully closed does the space behind stop showing.
+		Portal.open = false;
 		yield return null;
 
 		PlaySound(StopSound, false);

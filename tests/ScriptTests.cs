@@ -263,6 +263,31 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void G31_BothLeavesOfASwingDoorTurnOpenAndItsPortalStaysOpenUntilItHasClosed()
+    {
+        Resume("L1", 0);
+        var door = Find("LabDoor").GetComponent<InteractionTarget_Door>();
+        var portal = door.GetComponent<OcclusionPortal>();
+        var leaves = new[] { new GameObject("Left").transform, new GameObject("Right").transform };
+        door.RotatingObjects = leaves;
+        door.RotatingObjectsClosed = new Vector3[2];
+        door.RotatingObjectsOpen = new[] { new Vector3(0f, 90f, 0f), new Vector3(0f, -90f, 0f) };
+        Place(0f, -6f);
+        Run("click GameUI/InGameUI/Interact");
+        Assert.True(portal.open);
+        Wait(1.2f);
+        Assert.InRange(Quaternion.Angle(Quaternion.Euler(0f, 90f, 0f), leaves[0].localRotation), 0f, 0.1f);
+        Assert.InRange(Quaternion.Angle(Quaternion.Euler(0f, -90f, 0f), leaves[1].localRotation), 0f, 0.1f);
+        Run("click GameUI/InGameUI/Interact");
+        Wait(0.5f);
+        Assert.True(portal.open);
+        Wait(0.7f);
+        Assert.False(portal.open);
+        Assert.InRange(Quaternion.Angle(Quaternion.identity, leaves[0].localRotation), 0f, 0.1f);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void G31_CallingTheLiftMovesTheScriptOnAndItOpensAfterItsDelay()
     {
         StartLevel(1);
