@@ -229,9 +229,10 @@ public class LightProbeFromNavmesh : MonoBehaviour
 		minX = Mathf.Min(boxCollider.center.x + boxCollider.size.x / 2, boxCollider.center.x - boxCollider.size.x / 2);
 		minZ = Mathf.Min(boxCollider.center.z + boxCollider.size.z / 2, boxCollider.center.z - boxCollider.size.z / 2);
 
-		// The cell count is floor(size / threshold). A size of 20 with 8 gives 2 cells of 10 each.
-		int GeneratorType_ix = (int)(boxCollider.size.x / EdgeSplitThreshold);
-		int GeneratorType_iz = (int)(boxCollider.size.z / EdgeSplitThreshold);
+		// The cell count is floor(size / threshold), at least 1. A size of 20 with 8 gives 2 cells of
+		// 10 each; a size of 5 gives 1 cell of 5.
+		int GeneratorType_ix = Mathf.Max(1, (int)(boxCollider.size.x / EdgeSplitThreshold));
+		int GeneratorType_iz = Mathf.Max(1, (int)(boxCollider.size.z / EdgeSplitThreshold));
 
 		for (int i=0;i<Layers.Count;i++)
 		{
@@ -514,16 +515,12 @@ public class LightProbeFromNavmesh : MonoBehaviour
 					{
 						Vector3 Pdef = Vertices[(int)Edges[i].x];
 						Vector3 Pghi = Vertices[(int)Edges[i].y];
-						float xmin = Mathf.Min(Pdef.x, Pghi.x);
-						float xmax = Mathf.Max(Pdef.x, Pghi.x);
-						float ymin = Mathf.Min(Pdef.y, Pghi.y);
-						float ymax = Mathf.Max(Pdef.y, Pghi.y);
-						float zmin = Mathf.Min(Pdef.z, Pghi.z);
-						float zmax = Mathf.Max(Pdef.z, Pghi.z);
 
-						float posx = xmin + (xmax - xmin) / times * ii;
-						float posy = ymin + (ymax - ymin) / times * ii;
-						float posz = zmin + (zmax - zmin) / times * ii;
+						// Each axis runs from the edge's first end to its other end, so the points lie on
+						// the edge whichever way it slopes.
+						float posx = Pdef.x + (Pghi.x - Pdef.x) / times * ii;
+						float posy = Pdef.y + (Pghi.y - Pdef.y) / times * ii;
+						float posz = Pdef.z + (Pghi.z - Pdef.z) / times * ii;
 
 						Vector3 P = new Vector3(posx, posy, posz);
 

@@ -51,6 +51,29 @@ public class ToolTests : GameTest
     }
 
     [Fact]
+    public void T1_EdgeProbesLieOnAnEdgeSlopingEitherWayAndAGridSideShorterThanACellIsOneCell()
+    {
+        StartLevel();
+        // A triangle whose long side runs from (24, 0, 0) to (0, 0, 24): x falls as z rises.
+        NavMesh.ClearWalkable();
+        NavMesh.AddWalkable(new[] { Vector3.zero, new Vector3(24f, 0f, 0f), new Vector3(0f, 0f, 24f) }, new[] { 0, 1, 2 });
+        Run("call LightProbes LightProbeFromNavmesh.Generate");
+        var probes = Probes();
+        Assert.Contains(probes, p => Near(p, new Vector3(18f, 0.1f, 6f)));
+        Assert.All(probes, p => Assert.Contains(new[] { 0.1f, 3f }, h => NavMesh.SamplePosition(p - Vector3.up * h, out var hit, 0.01f, NavMesh.AllAreas)));
+
+        // The Street's box 5 m deep: one cell across it, 6 x 2 points at each height.
+        StartLevel(1);
+        var box = Generator.GetComponent<BoxCollider>();
+        box.size = new Vector3(box.size.x, box.size.y, 5f);
+        Run("call LightProbes LightProbeFromNavmesh.Generate");
+        probes = Probes();
+        Assert.Equal(24, probes.Length);
+        Assert.InRange(probes.Max(p => p.z) - probes.Min(p => p.z), 4.999f, 5.001f);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void T2_SpawnPointsAreMadeOnTheNavmeshMoreThan15MetresAlongThePathFromTheStart()
     {
         StartLevel();
