@@ -76,9 +76,9 @@ public class Pools : MonoBehaviour {
                 // Effect names must be "name_size_scale", e.g. "Blood_10_0.5" gives a pool of 10
                 // at scale 0.5; a missing part or a bad number throws while loading.
                 int poolSize = System.Convert.ToInt32(go.name.Split('_')[1]);
-                // Convert.ToSingle uses the current culture, so the decimal separator in names
-                // depends on device locale.
-                float scale = System.Convert.ToSingle(go.name.Split('_')[2]);
+                // Read with the invariant culture, so the decimal separator in names is a point
+                // whatever the device's locale.
+                float scale = System.Convert.ToSingle(go.name.Split('_')[2], System.Globalization.CultureInfo.InvariantCulture);
                 poolList.Add(new Pool<GameObject>(() => { return CreateEffect(go, scale); }, ResetEffect, poolSize, go.name));
             }
             return poolList.ToArray();

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -260,6 +262,26 @@ public class ToolTests : GameTest
         Assert.False(zombie.activeSelf);
         Assert.Same(zombie, doctors.Borrow());
         Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void T13_AnEffectsScaleIsReadWithAPointWhateverTheLocale()
+    {
+        Boot();
+        using (StandIn.AssetScope())
+            StandIn.RegisterResource("LocaleEffects/Blood_1_0.5", new GameObject("Blood_1_0.5"));
+        var previous = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            var load = typeof(Pools.Effects).GetMethod("LoadEffects", BindingFlags.NonPublic | BindingFlags.Static);
+            var pool = ((Smooth.Pools.Pool<GameObject>[])load.Invoke(null, new object[] { "LocaleEffects" })).Single();
+            Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), pool.Borrow().transform.localScale);
+        }
+        finally { CultureInfo.CurrentCulture = previous; }
     }
 
     [Fact]
