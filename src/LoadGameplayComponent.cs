@@ -140,12 +140,13 @@ public class LoadGameplayComponent : SingletonTemporary<LoadGameplayComponent>
         Ray ray = new Ray(transform.position, Vector3.down);
         RaycastHit hit;
 
-        Physics.Raycast(ray, out hit, 10f);
+        // With no ground within 10 units below, the spawn point itself is used.
+        if (!Physics.Raycast(ray, out hit, 10f))
+            hit.point = transform.position;
 
         CharacterController cc = PlayerGO.GetComponent<CharacterController>();
         
-        // Puts the bottom of the controller capsule on the hit point, a tiny distance above it; if
-        // the 10 unit ray misses, the hit point is the origin.
+        // Puts the bottom of the controller capsule on the hit point, a tiny distance above it.
         var pos = hit.point - cc.center + new Vector3(0f, cc.height / 2f + Mathf.Epsilon, 0f);
 
         PlayerTransform.position = pos;

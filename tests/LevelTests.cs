@@ -37,6 +37,15 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void G1_ASpawnPointWithNoGroundWithinTenMetresBelowPutsThePlayerAtIt()
+    {
+        StartLevel();
+        Loader.transform.position = new Vector3(5f, 21f, -12f);
+        typeof(LoadGameplayComponent).GetMethod("PlacePlayerOnGround", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Loader, null);
+        Assert.True(Vector3.Distance(new Vector3(5f, 22.6f, -12f), Player.position) < 0.01f, Player.position.ToString());
+    }
+
+    [Fact]
     public void G1_AnArenaEntryIsReportedAsAnArena()
     {
         StartLevel(2, "Arenas");
