@@ -46,6 +46,12 @@ public class Billboard : MonoBehaviour {
 				}
 	}
 
+	void OnDestroy()
+	{
+		if (target != null)
+			target.onInteractableChanged -= UpdateTarget;
+	}
+
 	void UpdateTarget()
 	{
 		CurrentMaterial.SetColor("_Color",target.Interactable?Color.green:Color.red);

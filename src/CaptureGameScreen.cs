@@ -17,7 +17,7 @@ public class CaptureGameScreen : MonoBehaviour {
 		// The path is relative to the working directory. Creating it again when it already exists
 		// does nothing.
 		System.IO.Directory.CreateDirectory("Screenshots");
-		string path="Screenshots/Screenshot_"+System.DateTime.Now.ToString("dd.MM.yyyy_hh.mm.ss");
+		string path="Screenshots/Screenshot_"+System.DateTime.Now.ToString("dd.MM.yyyy_HH.mm.ss");
 		Debug.Log(path);
 		Application.CaptureScreenshot(path+".png",m_Supersize);
     }

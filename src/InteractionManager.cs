@@ -138,17 +138,16 @@ public class InteractionManager : SingletonTemporary<InteractionManager> {
             newdistance = (Camera.main.transform.position - Targets[a].receiver.gameObject.transform.position).sqrMagnitude;
             if (newdistance < distance && Targets[a].receiver.Interactable)
             {
-                CurrentTarget = Targets[a].receiver;
                 currentid = a;
                 distance = newdistance;
             }
         }
         if (currentid >= 0)
         {
-            // CurrentTarget was just set from this same entry, so this comparison is always false
-            // here.
+            // A fill in progress on another target is dropped before the nearest one takes over.
             if (CurrentTarget != Targets[currentid].receiver && wait)
                 Drop();
+            CurrentTarget = Targets[currentid].receiver;
 
             ShowUI();
             TimeToFill = Targets[currentid].timer;

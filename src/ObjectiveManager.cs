@@ -74,9 +74,9 @@ public class ObjectiveManager : MonoBehaviour {
         Target = target;
 
         RaycastHit hit;
-        // If nothing lies within 5 units below, hit.point stays zero and the sign goes to the
-        // world origin.
-        Physics.Raycast(Target.transform.position, Vector3.down, out hit, 5f);
+        // If nothing lies within 5 units below, the sign goes to the target itself.
+        if (!Physics.Raycast(Target.transform.position, Vector3.down, out hit, 5f))
+            hit.point = Target.transform.position;
         TriggerSign.transform.position = hit.point + Vector3.up * 0.1f;
         // Moving targets carry the sign with them; static ones leave it unparented.
         TriggerSign.transform.parent = isMoving ? Target.transform : null;
