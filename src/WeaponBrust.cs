@@ -52,9 +52,9 @@ public class WeaponBrust : Weapon
 
     protected override void LoadAmmoIntoClip(int count, int AmmoDecrement)
     {
-        // A full-clip request on a partly filled clip is cut to the free room, and the ammo taken
-        // is capped to match.
-        if (count == ClipSize && Clip > 0)
+        // A request larger than the clip's free room is cut to it, and the ammo taken is capped to
+        // match.
+        if (Clip + count > ClipSize)
         {
             count = ClipSize - Clip;
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);

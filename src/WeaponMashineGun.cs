@@ -49,7 +49,7 @@ public class WeaponMashineGun : Weapon
         // fewer if less ammo was offered.
         if (Clip > 0)
         {
-            count = ClipSize - Clip;
+            count = Mathf.Min(count, ClipSize - Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 

@@ -43,7 +43,7 @@ public class WeaponPistol : Weapon
         // A partial reload tops up only the missing rounds; e.g. ClipSize 12 with Clip 5 adds 7.
         if (Clip > 0)
         {
-            count = ClipSize - Clip;
+            count = Mathf.Min(count, ClipSize - Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 

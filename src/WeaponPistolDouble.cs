@@ -51,7 +51,7 @@ public class WeaponPistolDouble : Weapon
         // A partial reload adds only the missing rounds, limited to the ammo offered.
         if (Clip > 0)
         {
-            count = ClipSize - Clip;
+            count = Mathf.Min(count, ClipSize - Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 

@@ -15,7 +15,7 @@ public class WeaponProjectile : Weapon
         // A partial reload adds only the missing rounds.
         if (Clip > 0)
         {
-            count = ClipSize - Clip;
+            count = Mathf.Min(count, ClipSize - Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 

@@ -42,7 +42,7 @@ public class WeaponRifle : Weapon
         // A partial reload tops up only the missing rounds, limited by the ammo offered.
         if (Clip > 0)
         {
-            count = ClipSize - Clip;
+            count = Mathf.Min(count, ClipSize - Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 

@@ -41,7 +41,7 @@ public class WeaponSniperRifle : Weapon
         // A partial reload tops up only the missing rounds.
         if (Clip > 0)
         {
-            count = ClipSize - Clip;
+            count = Mathf.Min(count, ClipSize - Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 
