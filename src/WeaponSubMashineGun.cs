@@ -56,7 +56,7 @@ public class WeaponSubMashineGun : Weapon
         // A partial reload tops up only the missing rounds.
         if (Clip > 0)
         {
-            count = ClipSize - Clip;
+            count = Mathf.Min(count, ClipSize - Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 
@@ -84,10 +84,10 @@ public class WeaponSubMashineGun : Weapon
         AnimatorChange("Fire");
 
       
-        // Two-handed fire spends two rounds yet counts one shot; with an odd clip, Clip can drop
-        // to -1 and ReloadIfEmpty's == 0 check then misses it.
+        // Two-handed fire spends two rounds yet counts one shot; with one round left, only that
+        // one is spent, so Clip stops at 0.
         Clip--;
-        if(TwoHands)
+        if(TwoHands && Clip > 0)
             Clip--;
 
         Singleton<StatisticsManager>.GetInstance().Shots++;
