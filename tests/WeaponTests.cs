@@ -143,6 +143,10 @@ public class WeaponTests : GameTest
         Run("press R");
         Wait(1.2f);
         Assert.Equal((6, 5, false), (Gun.Clip, Gun.Ammo, Gun.Reloading));
+        z.gameObject.SetActive(false);
+        Shoot();
+        ((WeaponBrust)Gun).ReloadWholeClip();                          // a whole-clip reload fills only the free room
+        Assert.Equal((6, 4), (Gun.Clip, Gun.Ammo));
 
         Equip(IAPid.weapon_ml_machete);
         Run("press R");                                                // a blade has nothing to reload and still swings
@@ -196,6 +200,39 @@ public class WeaponTests : GameTest
         Assert.Equal((shots + 12, 0, true), (Stats.Shots, Gun.Clip, Gun.Reloading));
         Wait(0.6f);
         Assert.Equal(12, Gun.Clip);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void G13_APartReloadLoadsNoMoreThanTheReserveAndTwoGunsStopAtAnEmptyClip()
+    {
+        StartLab(checkpoint: new LevelData.Checkpoint
+        {
+            HeavyWeapon = IAPid.defaultHeavyWeapon, HeavyWeaponAmmoInClip = 10, HeavyWeaponAmmo = 5,
+            hasExtraWeapon = true, ExtraWeapon = IAPid.weapon_mg_l86a1, ExtraWeaponAmmoInClip = 50, ExtraWeaponAmmo = 20,
+        });
+        Agent.AddExtraWeapon(IAPid.weapon_sr_sr25.ToString());        // restored as the checkpoint restores its extra weapon
+        Agent.WeaponSlots[3].SlotWeapon.Clip = 4;
+        Agent.WeaponSlots[3].SlotWeapon.Ammo = 2;
+        var loaded = new System.Collections.Generic.List<(int, int)>();
+        for (int i = 0; i < 3; i++)                                    // the rifle, the machine gun, the sniper rifle
+        {
+            Run("press E");
+            Wait(Switch);
+            Run("press R");
+            Wait(3.2f);
+            loaded.Add((Gun.Clip, Gun.Ammo));
+        }
+        Assert.Equal(new[] { (15, 0), (70, 0), (6, 0) }, loaded);
+
+        Equip(IAPid.weapon_smg_compact);
+        ((WeaponSubMashineGun)Gun).TwoHands = true;
+        Gun.Clip = 1;
+        Shoot();                                                       // one round left: one is spent
+        Assert.Equal("0", Text("Weapon/Clip"));
+        Run("press R");
+        Wait(2f);
+        Assert.Equal(40, Gun.Clip);
         Assert.Empty(Errors);
     }
 
@@ -259,6 +296,10 @@ public class WeaponTests : GameTest
         Wait(2f);
         Assert.InRange(Agent.Health, 116, 120);
         Assert.Contains(Ui.Get<System.Collections.Generic.List<MessageBox.Message>>(MessageBox.GetInstance(), "Messages"), m => m.MessageText == "Overheal!");
+        Agent.TakeDamage(5);                                           // a bite while overhealed starts no second drain
+        int bitten = Agent.Health;
+        Wait(3f);
+        Assert.InRange(bitten - Agent.Health, 2, 4);
 
         // Looking down, the grenade lands at the player's feet: the blast takes 90 to 99, and the overheal
         // drains 1 a second meanwhile.
