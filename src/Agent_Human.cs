@@ -76,8 +76,8 @@ public class Agent_Human : AI_Agent
                 DamageAnimationValue = 1f;
 
             // Healing above BaseHealth starts a drain back down. Every heal that exceeds the base
-            // starts another drain coroutine.
-            if(value > BaseHealth)
+            // starts another drain coroutine; damage that leaves health above the base starts none.
+            if(value > BaseHealth && value > _PlayerHealth)
             {
                 if(isActiveAndEnabled)
                     StartCoroutine(OverHeal());
@@ -93,11 +93,11 @@ public class Agent_Human : AI_Agent
     IEnumerator OverHeal()
     {
         Singleton<Dispather>.GetInstance().Achievements.UnlockAchievement(AchievementListZD1.achievement_i_do_not_know_when_i_die);
-        // Runs 21 times, one second apart, so an overheal loses 21 points in about 21 seconds. It
-        // writes the backing field directly, so it never triggers the damage flash.
+        // Runs 21 times, one second apart, so an overheal loses 21 points in about 21 seconds, never
+        // below 0. It writes the backing field directly, so it never triggers the damage flash.
         for (int i = 0; i <= 20; i++)
         {
-            _PlayerHealth--;
+            _PlayerHealth = Mathf.Max(_PlayerHealth - 1, 0);
             PlayerBinaryDataManager.UpdateUI();
             if (onPlayerHealthChanged != null)
                 onPlayerHealthChanged();
@@ -322,6 +322,7 @@ public class Agent_Human : AI_Agent
             Singleton<NewAI>.GetInstance().RemoveNeutralUnit(gameObject);
 
         PlayerBinaryDataManager.UpdateData -= EndFire;
+        PlayerBinaryDataManager.UpdateData -= AutoFireToggle;
 
         CheatingDetectionStop();
     }
