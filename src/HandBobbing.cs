@@ -35,9 +35,9 @@ public class HandBobbing : MonoBehaviour {
             timer2 = 0;
             position = transform.localPosition;
             timer += Time.deltaTime;
-            // Input magnitude is doubled and clamped, so half-tilt or more gives full bob;
-            // opposite axes can cancel to zero.
-            multiplier = Mathf.Clamp(Mathf.Abs(ver + hor) * 2, 0, 1);
+            // Input magnitude is doubled and clamped, so half-tilt or more gives full bob, in any
+            // direction.
+            multiplier = Mathf.Clamp((Mathf.Abs(ver) + Mathf.Abs(hor)) * 2, 0, 1);
             freq = Frequency * multiplier;
             // The cache shifts every second frame, giving a coarse history of deltay for the
             // trough test.
@@ -55,13 +55,13 @@ public class HandBobbing : MonoBehaviour {
             deltay *= multiplier;
 
             // A footstep fires when the cached sample is lower than both neighbours, i.e. at a
-            // local minimum.
-            if(deltay - deltaycache1 > Mathf.Epsilon && deltaycache2 - deltaycache1 > Mathf.Epsilon) {
+            // local minimum; tested only on the frame the cache shifts, so once per trough.
+            if(delay == 0 && deltay - deltaycache1 > Mathf.Epsilon && deltaycache2 - deltaycache1 > Mathf.Epsilon) {
                 fs.PlayFootStep();
             }
 
 
-            transform.localPosition = new Vector3(position.x, position.y + deltay, position.z);
+            transform.localPosition = new Vector3(position.x, deltay, position.z);
 
 
             roty = Mathf.Sin(timer * (freq / 2) * Mathf.Clamp(Weapon.AccuracyModifier / 10, 1, 2));

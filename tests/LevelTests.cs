@@ -195,5 +195,18 @@ public class LevelTests : GameTest
         Run("axis Vertical 0");
         Wait(1f);
         Assert.Equal(Vector3.zero, Camera.localPosition);
+
+        // Forward and left at once bobs and steps as well.
+        foreach (var s in sources) s.clip = null;
+        Run("axis Vertical 1");
+        Run("axis Horizontal -1");
+        highest = 0f;
+        for (int i = 0; i < 30; i++)
+        {
+            Wait(1f / 30f);
+            highest = Mathf.Max(highest, Mathf.Abs(Camera.localPosition.y));
+        }
+        Assert.True(highest > 0.001f);
+        Assert.Contains(sources, s => s.clip != null && s.clip.name.StartsWith("Step"));
     }
 }
