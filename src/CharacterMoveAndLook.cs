@@ -376,7 +376,7 @@ public class CharacterMoveAndLook : SingletonTemporary<CharacterMoveAndLook>
         {
             if (slomo)
             {
-                Singleton<TimeController>.GetInstance().SetTimeScale(((t)*(0.9f)));
+                Singleton<TimeController>.GetInstance().SetTimeScale(0.1f + ((t)*(0.9f)));
             }
             if (lookback)
             {
@@ -462,9 +462,8 @@ public class CharacterMoveAndLook : SingletonTemporary<CharacterMoveAndLook>
             int count = 0;
             for (int i = 0; i < Values.Count; i++)
             {
-                // Weights run 0..n-1 against a divisor of 1..n, so with five samples the result is
-                // 10/15 of the weighted mean and the oldest sample counts for nothing.
-                retun += Values[i] * (i);
+                // Weights run 1..n against a divisor of 1..n, so the newest sample counts most.
+                retun += Values[i] * (i + 1);
                 count += (i + 1);
             }
             retun /= count;
