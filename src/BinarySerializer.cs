@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
@@ -13,20 +16,23 @@ public static class BinarySerializer
     {
         string Path = Application.dataPath + "/Resources/BinaryData/" + filename + ".bytes";
         Stream NewSteam = new FileStream(Path, FileMode.Create);
-        Serialize(ref NewSteam, data, inSecure);
+        using (NewSteam)
+            Serialize(ref NewSteam, data, inSecure);
     }
 
     public static void SerializeToUserData(object data, string filename, bool inSecure = false)
     {
         string Path = Application.persistentDataPath + "/" + filename + ".bytes";
         Stream NewSteam = new FileStream(Path, FileMode.Create);
-        Serialize(ref NewSteam, data, inSecure);
+        using (NewSteam)
+            Serialize(ref NewSteam, data, inSecure);
     }
 
     public static void SerializeToPath(object data, string path, bool inSecure = false)
     {
         Stream NewSteam = new FileStream(path, FileMode.Create);
-        Serialize(ref  NewSteam, data, inSecure);
+        using (NewSteam)
+            Serialize(ref  NewSteam, data, inSecure);
     }
 
     public static object DeserializeAsset(TextAsset asset, bool inSecure = false)
@@ -59,7 +65,8 @@ public static class BinarySerializer
         }
 
         Stream NewStream = new FileStream(Path, FileMode.Open);
-        return Deserialize(ref NewStream, inSecure);
+        using (NewStream)
+            return Deserialize(ref NewStream, inSecure);
     }
 
     public static object DeserializePath(string path, bool inSecure = false)
@@ -70,7 +77,8 @@ public static class BinarySerializer
         }
 
         Stream NewStream = new FileStream(path, FileMode.Open);
-        return Deserialize(ref NewStream, inSecure);
+        using (NewStream)
+            return Deserialize(ref NewStream, inSecure);
     }
 
     static void Serialize(ref Stream stream, object data, bool inSecure)
@@ -100,7 +108,7 @@ public static class BinarySerializer
     static object Deserialize(ref Stream stream, bool inSecure)
     {
         object Outdata = null;
-        BinaryFormatter BinaryF = new BinaryFormatter();
+        BinaryFormatter BinaryF = new BinaryFormatter { Binder = new DataBinder() };
 
         if (inSecure)
         {
@@ -121,5 +129,35 @@ public static class BinarySerializer
             stream.Dispose();
         }
         return Outdata;
+    }
+
+    /// <summary>
+    /// Lets the formatter build only the game's own data types and the collections they are made
+    /// of; any other type in a file stops the read.
+    /// </summary>
+    sealed class DataBinder : SerializationBinder
+    {
+        static readonly HashSet<Type> Allowed = new HashSet<Type>
+        {
+            typeof(BinaryPlayerPrefs), typeof(Dictionary<string, object>), typeof(KeyValuePair<string, object>),
+            Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.String]"),
+            typeof(LevelData), typeof(List<LevelData.Checkpoint>), typeof(LevelData.Checkpoint), typeof(IAPid), typeof(List<string>),
+            typeof(BinaryLocalization), typeof(List<SystemLanguage>), typeof(SystemLanguage),
+            typeof(List<BinaryLocalization.LocalizationEntry>), typeof(BinaryLocalization.LocalizationEntry),
+            typeof(List<BinaryWeaponItem>), typeof(BinaryWeaponItem), typeof(Weapon.WeaponClassType),
+            typeof(BinaryGameScript), typeof(List<ScriptEditor.Script>), typeof(ScriptEditor.Script),
+            typeof(ScriptEditor.Methods), typeof(List<ScriptEditor.DialogueEntry>), typeof(ScriptEditor.DialogueEntry),
+            typeof(Dialogue.Actors), typeof(BinaryLightProbes)
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !Allowed.Contains(type))
+            {
+                throw new SerializationException("Not a game data type: " + typeName);
+            }
+            return type;
+        }
     }
 }

@@ -38,7 +38,7 @@ public class SaveTests : GameTest
     {
         Boot();
         PlayerBinaryDataManager.PlayerData.XP = 5000;
-        Assert.Equal(0, PlayerDataManager.Arena);
+        Assert.Equal((0, 0), (PlayerDataManager.XP, PlayerDataManager.Arena));
         PlayerPrefs.SetString(ObscuredPrefs.Prefix + "Arena", "forged");
         Assert.Equal(0, PlayerDataManager.Arena);
         Assert.Contains(Log, l => l == "Show Message Cheating Cheating detected! Have fun!");
@@ -76,5 +76,8 @@ public class SaveTests : GameTest
         PlayerBinaryDataManager.PlayerData.XP = 78;
         Restart();
         Assert.Equal(78, PlayerBinaryDataManager.PlayerData.XP);
+        // A file holding any other type than the game's own data is refused, not built.
+        BinarySerializer.SerializeToUserData(new System.Collections.ArrayList { 1 }, "Other");
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => BinarySerializer.DeserializeUserData("Other"));
     }
 }
