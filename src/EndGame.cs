@@ -16,6 +16,7 @@ public class EndGame : MonoBehaviour
     }
 
     private LoadNext nextLevel;
+    private bool isLoading;
 
     [SuppressMessage("ReSharper", "ArrangeTypeMemberModifiers")]
     [SuppressMessage("ReSharper", "UnusedMember.Local")]
@@ -77,12 +78,17 @@ public class EndGame : MonoBehaviour
         {
             Singleton<Dispather>.GetInstance().Logger.WriteLog("No internet");
         }
-        // Also runs after the ad callback, so a level load can happen twice.
+        // Also runs after the ad callback; only the first of the two loads the level.
         onAdClose();
     }
 
     void onAdClose()
     {
+        if (isLoading)
+        {
+            return;
+        }
+        isLoading = true;
         Singleton<PlayServices>.GetInstance().HideLoader();
         LoadNextLevel(nextLevel);
     }

@@ -36,15 +36,20 @@ public class UnityAdProvider : Singleton<UnityAdProvider>, IAdProvider
     }
 
     /// <summary>
-    /// The loader is shown and hidden around Show within this one call. onclose is never invoked.
+    /// The loader is shown and hidden around Show within this one call. onclose runs when the ad
+    /// closes, whatever its outcome, or at once when no ad is ready.
     /// </summary>
     public void ShowAD(Action onclose)
     {
         if (Advertisement.IsReady())
         {
             Singleton<PlayServices>.GetInstance().ShowLoader();
-            Advertisement.Show();
+            Advertisement.Show(null, new ShowOptions { resultCallback = result => onclose() });
             Singleton<PlayServices>.GetInstance().HideLoader();
+        }
+        else
+        {
+            onclose();
         }
     }
 
