@@ -66,7 +66,8 @@ public class PlayServices : Singleton<PlayServices>
 
 		if (_tip != null) if (_tip.activeSelf != s) _tip.SetActive(s);
 
-		// Each call starts another 20 s timeout. HideLoader stops all of them.
+		// Each call starts the 20 s timeout over. HideLoader stops it.
+		StopAllCoroutines();
 		StartCoroutine(LoaderTimeout());
 	}
 
