@@ -80,9 +80,10 @@ public class MusicPlayer : MonoBehaviour {
         while(true) {
             Audio2.clip = Playlist[GetIndex(index + 1)];
             // The next clip is scheduled on the DSP clock for the moment the current one ends,
-            // avoiding gaps that the WaitForSeconds below would cause.
+            // avoiding gaps that the WaitForSeconds below would cause. The wait counts only what
+            // is left of the current clip, so its lateness does not add up over the loops.
             Audio2.PlayScheduled(AudioSettings.dspTime + Audio1.clip.length - Audio1.time);
-            yield return new WaitForSeconds(Audio1.clip.length);
+            yield return new WaitForSeconds(Audio1.clip.length - Audio1.time);
 
             // The two sources swap roles so the one just scheduled becomes current.
             Audio1 = Audio1 == Sources[0] ? Sources[1] : Sources[0];
