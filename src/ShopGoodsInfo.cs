@@ -223,12 +223,11 @@ public class ShopGoodsInfo : MonoBehaviour
         {
             SightsDropdown.interactable = true;
 
-            // A non-negative stored value is a SightType. The option is found by its label, which
-            // for purchased scopes is the enum name.
-            if (PlayerBinaryDataManager.WeaponsData.GetSight(SKU) >= 0)
+            // A stored value from -1 (optical) up is a SightType. The option is found by its value,
+            // since built-in sights are listed under localized labels.
+            if (PlayerBinaryDataManager.WeaponsData.GetSight(SKU) >= (int)Weapon.SightType.optical)
             {
-                SightsDropdown.value = SightsDropdown.options.FindIndex(query =>
-                   query.text == ((Weapon.SightType)PlayerBinaryDataManager.WeaponsData.GetSight(SKU)).ToString());
+                SightsDropdown.value = SightsValues.IndexOf(PlayerBinaryDataManager.WeaponsData.GetSight(SKU));
             }
             else
             {
@@ -450,14 +449,15 @@ public class ShopGoodsInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the first sight of this weapon whose scope product is not bought. Does nothing when
-    /// every sight is owned.
+    /// Opens the first sight of this weapon whose scope product is not bought. Built-in sights are
+    /// not products and are passed over. Does nothing when every sight is owned.
     /// </summary>
     public void GoToSight()
     {
         foreach (Weapon.Sight sight in CurrentItem.Sights)
         {
-            if (!Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + sight.Type.ToString()))
+            if (sight.Type != Weapon.SightType.none && sight.Type != Weapon.SightType.optical && sight.Type != Weapon.SightType.iron
+                && !Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + sight.Type.ToString()))
             {
                 LastItem = CurrentItem;
                 LoadInfo("scope_" + sight.Type.ToString());

@@ -187,6 +187,27 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void M31_M33_BuiltInSightsAreNotOfferedForSaleAndStayAsChosen()
+    {
+        EnterShop();
+        string sku = Open(w => w.Sights.Any(s => s.Type == Weapon.SightType.iron) && w.Sights.Any(s => !Shop.CheckIAP("scope_" + s.Type)));
+        Shown3D.Sights.Insert(0, new Weapon.Sight { Type = Weapon.SightType.none });
+        Shown3D.Sights.Add(new Weapon.Sight { Type = Weapon.SightType.optical });
+        Info.Reload();
+        Run("click " + Store + "Extras/Sight/BuySight");
+        Assert.Equal("scope_acog", Current);
+        Run("click " + Store + "Back");
+        var dropdown = Find(Store + "Extras/Sight/Dropdown").GetComponent<Dropdown>();
+        Assert.Equal(new[] { "None", "Iron sight", "Optical" }, dropdown.options.Select(o => o.text));
+        foreach (var (index, sight) in new[] { (2, Weapon.SightType.optical), (1, Weapon.SightType.iron) })
+        {
+            Run("dropdown " + Store + "Extras/Sight/Dropdown " + index);
+            Assert.Equal(((int)sight, index), (PlayerBinaryDataManager.WeaponsData.GetSight(sku), dropdown.value));
+        }
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void M34_LeavingTheShopShowsTheMenuAndReenteringActsOncePerPress()
     {
         EnterShop();
