@@ -50,6 +50,11 @@ public class MessageBox : SingletonTemporary<MessageBox> {
     /// The head of the list is the message on screen; Hide removes it after its show time.
     /// </summary>
     List<Message> Messages = new List<Message>();
+
+    /// <summary>
+    /// When the last queued message and the gap after it are over.
+    /// </summary>
+    float queueEnd;
     
     void Show ()
     {
@@ -121,14 +126,10 @@ public class MessageBox : SingletonTemporary<MessageBox> {
 
     public void ShowMessage(string message, MessageType mtype = MessageType.TextOnly, float timer = DefaultShowTime, float delayafter = DefaultDelayTime)
     {
-        // The start is delayed by the show and gap times of everything queued. With two default
-        // messages already queued the new one starts at 2 × (2 + 0.3) = 4.6 s.
-        float delay = 0f;
-
-        // The head message is counted in full even if part of its time has already passed, so the
-        // wait can run longer than needed.
-        for (int a = 0; a < Messages.Count; a++)
-            delay += Messages[a].MessageShowTime + Messages[a].MessageDelayAfter;
+        // The start waits until everything queued has been shown, each with its gap after it. With
+        // two default messages queued at once the new one starts at 2 × (2 + 0.3) = 4.6 s.
+        float delay = Mathf.Max(0f, queueEnd - Time.time);
+        queueEnd = Time.time + delay + timer + delayafter;
 
         Messages.Add(new Message(message, timer, delayafter, mtype));
         
