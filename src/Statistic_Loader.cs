@@ -78,7 +78,7 @@ public class Statistic_Loader : MonoBehaviour
         Kills.text = Singleton<StatisticsManager>.GetInstance().Kills.ToString();
         Headshots.text = GetPercentage(Singleton<StatisticsManager>.GetInstance().HeadShots, Singleton<StatisticsManager>.GetInstance().Shots);
         Armshots.text = GetPercentage(Singleton<StatisticsManager>.GetInstance().ArmShots, Singleton<StatisticsManager>.GetInstance().Shots);
-        Legshots.text = GetPercentage(Singleton<StatisticsManager>.GetInstance().LegShots / 8, Singleton<StatisticsManager>.GetInstance().Shots);
+        Legshots.text = GetPercentage(Singleton<StatisticsManager>.GetInstance().LegShots, Singleton<StatisticsManager>.GetInstance().Shots);
         XP.text = Singleton<StatisticsManager>.GetInstance().GetXPGained().ToString();
 
         yield return new WaitForSeconds(0.2f);
