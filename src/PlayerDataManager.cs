@@ -29,7 +29,7 @@ public static class PlayerDataManager {
 
     public static string PlayerName { get { return GetString("PlayerName",string.Empty); } }
 
-    public static int XP { get { return GetInt("XP",1234567); } }
+    public static int XP { get { return GetInt("XP",0); } }
     public static int Arena { get { return GetInt("Arena", 0); } }
     public static int LastSountrack { get { return GetInt("LastSountrack", -1); } }
     
