@@ -83,6 +83,21 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void M5_APlaylistOfShortSamplesPlaysOnWithoutGaps()
+    {
+        Boot();
+        var player = new GameObject("Music").AddComponent<MusicPlayer>();
+        player.Roll = new[] { new MusicPlayer.Sequencer { Sample = AudioClip.Create("Beat", 2537, 1, 10000, false), RepeatCount = 2 } };
+        Wait(0.6f);
+        var sources = player.GetComponents<AudioSource>();
+        for (int i = 0; i < 100; i++)
+        {
+            Wait(0.1f);
+            Assert.Contains(sources, s => s.isPlaying && s.time > 0f);
+        }
+    }
+
+    [Fact]
     public void M6_LoaderShowsMessageOrProgressAndTimesOutAfter20Seconds()
     {
         Boot();
@@ -93,6 +108,14 @@ public class MenuTests : GameTest
         Wait(19f);
         Assert.True(Shown("PlayServices/Loader/Overlay"));
         Wait(1.5f);
+        Assert.False(Shown("PlayServices/Loader/Overlay"));
+        // Each progress update starts the 20 s over.
+        PlayServices.GetInstance().ShowLoader(0.2f);
+        Wait(15f);
+        PlayServices.GetInstance().ShowLoader(0.6f);
+        Wait(10f);
+        Assert.True(Shown("PlayServices/Loader/Overlay"));
+        Wait(10.5f);
         Assert.False(Shown("PlayServices/Loader/Overlay"));
         Assert.Contains(LogCsv(), l => l.Contains("PlayServices Loader Timeout"));
     }
@@ -308,6 +331,9 @@ public class MenuTests : GameTest
         d.Ad.ShowRewardedAD(null, () => rewarded = true);
         Assert.True(rewarded);
         Assert.Equal(1f, Time.timeScale);
+        bool closed = false;
+        UnityAdProvider.GetInstance().ShowAD(() => closed = true);
+        Assert.True(closed);
         Assert.Contains(LogCsv(), l => l.Contains("Unlock achievement_god"));
     }
 

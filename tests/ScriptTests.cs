@@ -477,6 +477,20 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void G38_EachHitZoneIsShownAsItsShareOfTheShots()
+    {
+        Boot();
+        var go = new GameObject("Statistics");
+        go.SetActive(false);
+        var loader = go.AddComponent<Statistic_Loader>();
+        foreach (var field in new[] { "Time", "Shots", "Accuracy", "Kills", "Headshots", "Legshots", "Armshots", "XP" })
+            Ui.Set(loader, field, new GameObject(field).AddComponent<Text>());
+        (Stats.Shots, Stats.HeadShots, Stats.ArmShots, Stats.LegShots) = (8, 1, 2, 4);
+        ((System.Collections.IEnumerator)typeof(Statistic_Loader).GetMethod("UpdateUI", Private).Invoke(loader, null)).MoveNext();
+        Assert.Equal(new[] { "12%", "25%", "50%" }, new[] { "Headshots", "Armshots", "Legshots" }.Select(f => Ui.Get<Text>(loader, f).text));
+    }
+
+    [Fact]
     public void G39_DeathEndsInGameOverWithoutStarsAndAbortingShowsTheEndScreen()
     {
         StartLevel();
@@ -674,6 +688,14 @@ public class ScriptTests : GameTest
         Wait(1.1f);
         Assert.False(Shown("GameUI/InGameUI/Messages/Handler"));
         Assert.Empty(queue);
+        // One queued while the one before it still waits to start comes after it.
+        foreach (var text in new[] { "One", "Two", "Three" })
+        {
+            box.ShowMessage(text, MessageBox.MessageType.Info, 1f, 0.2f);
+            Wait(text == "One" ? 0.5f : 0.6f);
+        }
+        for (int i = 0; i < 40 && Text("GameUI/InGameUI/Messages/Handler/Text") != "Three"; i++) Wait(0.1f);
+        Assert.Equal("Three", Text("GameUI/InGameUI/Messages/Handler/Text"));
         Assert.Empty(Errors);
     }
 }
