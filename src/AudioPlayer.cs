@@ -46,7 +46,7 @@ public class AudioPlayer : MonoBehaviour
 		// named exactly MixerLayer is used, or null if none matches.
 		mixers.AddRange(Resources.FindObjectsOfTypeAll<AudioMixerGroup>());
 		
-		for (int i = 0; i < Layers; i ++) {
+		for (int i = Sources.Count; i < Layers; i ++) {
 			var s = gameObject.AddComponent<AudioSource>();
 			
 			if(Spread == AudioSpread._2D)
@@ -60,8 +60,8 @@ public class AudioPlayer : MonoBehaviour
 			s.loop = false;
 			Sources.Add(s);
 		}
-		// Clips are appended to ClipNamed and sources are added on each call, so Init runs only
-		// while ClipNamed is empty.
+		// Clips are appended to ClipNamed on each call, so Init runs only while ClipNamed is empty;
+		// sources are added only up to Layers.
 		for (int i =0 ; i <Clips.Count; i++) {
 			ClipNamed.Add(new AudioClipNamed(Clips[i].name,Clips[i]));
 		}

@@ -27,16 +27,13 @@ public class DummyPlayServices : Singleton<DummyPlayServices>, IPlayerServices
     }
 
     /// <summary>
-    /// Each call adds another HideLoader handler and never removes one, so repeated logins make
-    /// every later Connected call hide the loader several times.
+    /// The HideLoader handler is added once, however often this is called.
     /// </summary>
     public void Login()
     {
         Singleton<PlayServices>.GetInstance().ShowLoader();
-        Connected += () =>
-        {
-            Singleton<PlayServices>.GetInstance().HideLoader();
-        };
+        Connected -= HideLoader;
+        Connected += HideLoader;
 
         StartCoroutine(Connecting());
     }
@@ -55,10 +52,8 @@ public class DummyPlayServices : Singleton<DummyPlayServices>, IPlayerServices
     public void Logout()
     {
         Singleton<PlayServices>.GetInstance().ShowLoader();
-        Disconnected += () =>
-        {
-            Singleton<PlayServices>.GetInstance().HideLoader();
-        };
+        Disconnected -= HideLoader;
+        Disconnected += HideLoader;
 
         StartCoroutine(Disconnecting());
     }
@@ -71,6 +66,11 @@ public class DummyPlayServices : Singleton<DummyPlayServices>, IPlayerServices
         yield return new WaitForSeconds(2f);
         _connectionState = false;
         if (Disconnected != null) Disconnected();
+    }
+
+    void HideLoader()
+    {
+        Singleton<PlayServices>.GetInstance().HideLoader();
     }
 
     public void LoginLogout()

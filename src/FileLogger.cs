@@ -56,7 +56,7 @@ public class FileLogger : Singleton<FileLogger>, ILogger
         {
             stackTrace = string.Empty;
 
-            if (logString.Contains("color"))
+            if (logString.Contains("color") && logString.Contains(" "))
             {
                 sender = logString.Substring(0, logString.IndexOf(" "));
                 logString = logString.Substring(logString.IndexOf(" ") + 1);
