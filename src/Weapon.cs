@@ -346,7 +346,7 @@ public abstract class Weapon : MonoBehaviour
                 attachment.AttachmentObject.SetActive(false);
         }
 
-        if (PlayerBinaryDataManager.WeaponsData.GetSight(GoogleIAPKey.ToString()) >= 0)
+        if (PlayerBinaryDataManager.WeaponsData.GetSight(GoogleIAPKey.ToString()) >= (int)SightType.optical)
         {
             var prefix = PlayerBinaryDataManager.WeaponsData.GetSight(GoogleIAPKey.ToString());
             CurrentSight = Sights.Find(query => { return (int) query.Type == prefix; });

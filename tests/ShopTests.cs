@@ -202,7 +202,7 @@ public class ShopTests : GameTest
         foreach (var (index, sight) in new[] { (2, Weapon.SightType.optical), (1, Weapon.SightType.iron) })
         {
             Run("dropdown " + Store + "Extras/Sight/Dropdown " + index);
-            Assert.Equal(((int)sight, index), (PlayerBinaryDataManager.WeaponsData.GetSight(sku), dropdown.value));
+            Assert.Equal(((int)sight, index, sight), (PlayerBinaryDataManager.WeaponsData.GetSight(sku), dropdown.value, Shown3D.CurrentSight.Type));
         }
         Assert.Empty(Errors);
     }
