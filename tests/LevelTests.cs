@@ -192,30 +192,24 @@ public class LevelTests : GameTest
     {
         StartLevel();
         var sources = Camera.GetComponents<AudioSource>();
-        Run("axis Vertical 1");
-        float highest = 0f;
-        for (int i = 0; i < 30; i++)
+        // Forward, then forward and left at once: each bobs and steps, and standing settles it.
+        foreach (int horizontal in new[] { 0, -1 })
         {
-            Wait(1f / 30f);
-            highest = Mathf.Max(highest, Mathf.Abs(Camera.localPosition.y));
+            foreach (var s in sources) s.clip = null;
+            Run("axis Vertical 1");
+            Run("axis Horizontal " + horizontal);
+            float highest = 0f;
+            for (int i = 0; i < 30; i++)
+            {
+                Wait(1f / 30f);
+                highest = Mathf.Max(highest, Mathf.Abs(Camera.localPosition.y));
+            }
+            Assert.True(highest > 0.001f);
+            Assert.Contains(sources, s => s.clip != null && s.clip.name.StartsWith("Step"));
+            Run("axis Vertical 0");
+            Run("axis Horizontal 0");
+            Wait(1f);
+            Assert.Equal(Vector3.zero, Camera.localPosition);
         }
-        Assert.True(highest > 0.001f);
-        Assert.Contains(sources, s => s.clip != null && s.clip.name.StartsWith("Step"));
-        Run("axis Vertical 0");
-        Wait(1f);
-        Assert.Equal(Vector3.zero, Camera.localPosition);
-
-        // Forward and left at once bobs and steps as well.
-        foreach (var s in sources) s.clip = null;
-        Run("axis Vertical 1");
-        Run("axis Horizontal -1");
-        highest = 0f;
-        for (int i = 0; i < 30; i++)
-        {
-            Wait(1f / 30f);
-            highest = Mathf.Max(highest, Mathf.Abs(Camera.localPosition.y));
-        }
-        Assert.True(highest > 0.001f);
-        Assert.Contains(sources, s => s.clip != null && s.clip.name.StartsWith("Step"));
     }
 }

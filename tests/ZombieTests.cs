@@ -93,7 +93,7 @@ public class ZombieTests : GameTest
     }
 
     [Fact]
-    public void G25_MorePointsQueuedThanTheCapAtEqualDistancesAreSortedAndSpawnFrom()
+    public void G25_MorePointsQueuedThanTheCapAtEqualDistancesStillSpawn()
     {
         StartLevel();
         var queue = Field<List<SpawnPoint>>(Respawner, "_spawnQueue");
