@@ -15,24 +15,24 @@ public static class BinarySerializer
     public static void SerializeToResources(object data, string filename, bool inSecure = false)
     {
         string Path = Application.dataPath + "/Resources/BinaryData/" + filename + ".bytes";
-        Stream NewSteam = new FileStream(Path, FileMode.Create);
-        using (NewSteam)
-            Serialize(ref NewSteam, data, inSecure);
+        Stream NewStream = new FileStream(Path, FileMode.Create);
+        using (NewStream)
+            Serialize(ref NewStream, data, inSecure);
     }
 
     public static void SerializeToUserData(object data, string filename, bool inSecure = false)
     {
         string Path = Application.persistentDataPath + "/" + filename + ".bytes";
-        Stream NewSteam = new FileStream(Path, FileMode.Create);
-        using (NewSteam)
-            Serialize(ref NewSteam, data, inSecure);
+        Stream NewStream = new FileStream(Path, FileMode.Create);
+        using (NewStream)
+            Serialize(ref NewStream, data, inSecure);
     }
 
     public static void SerializeToPath(object data, string path, bool inSecure = false)
     {
-        Stream NewSteam = new FileStream(path, FileMode.Create);
-        using (NewSteam)
-            Serialize(ref  NewSteam, data, inSecure);
+        Stream NewStream = new FileStream(path, FileMode.Create);
+        using (NewStream)
+            Serialize(ref  NewStream, data, inSecure);
     }
 
     public static object DeserializeAsset(TextAsset asset, bool inSecure = false)
