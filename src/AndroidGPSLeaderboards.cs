@@ -48,9 +48,7 @@ public class AndroidGPSLeaderboards : Singleton<AndroidGPSLeaderboards>, ILeader
         string group = null)
     {
 
-        var _Top = new LeaderboardEntry[count];
-
-        return _Top;
+        return new LeaderboardEntry[count];
     }
 
     public string GetLeaderboardId(LeaderboardID id)
@@ -68,8 +66,7 @@ public class AndroidGPSLeaderboards : Singleton<AndroidGPSLeaderboards>, ILeader
 
     private List<XmlNode> LoadResources()
     {
-        List<XmlNode> nodes = new List<XmlNode>();
-        return nodes;
+        return new List<XmlNode>();
 
     }
 
