@@ -24,7 +24,7 @@ public class FileLogger : Singleton<FileLogger>, ILogger
 
 	bool HasError = false;
 
-	private bool Sended = false;
+	private bool Sent = false;
 
     private const string mailto = "support@studio.example";
 
@@ -47,7 +47,7 @@ public class FileLogger : Singleton<FileLogger>, ILogger
 
 	void HandleLog(string logString, string stackTrace, LogType type)
 	{
-        if (HasError && Sended || logString.Contains("listener") || logString.Contains("GI") || logString.Contains("Layout") || logString.Contains("UnityEngine.NavMeshAgent"))
+        if (HasError && Sent || logString.Contains("listener") || logString.Contains("GI") || logString.Contains("Layout") || logString.Contains("UnityEngine.NavMeshAgent"))
         {
             return;
         }
@@ -77,9 +77,9 @@ public class FileLogger : Singleton<FileLogger>, ILogger
 
         WriteLog(sender, separator, logString, separator, stackTrace);
 
-        if (HasError && !Sended)
+        if (HasError && !Sent)
         {
-            Sended = true;
+            Sent = true;
 
             SW.Flush();
             SendLog();
@@ -88,10 +88,10 @@ public class FileLogger : Singleton<FileLogger>, ILogger
 
 	public void SendLog()
 	{
-		string[] logger = File.ReadAllLines(Application.persistentDataPath + "/Log.csv");
+		string[] lines = File.ReadAllLines(Application.persistentDataPath + "/Log.csv");
 		string report = ("I have an Error - see my log below:" + lineEnding + lineEnding);
 		
-		foreach (string line in logger)
+		foreach (string line in lines)
 		{
 			report += (line + lineEnding);
 		}
