@@ -26,11 +26,11 @@ public class PlayServices : Singleton<PlayServices>
 	{
 		// If the overlay is missing, every field stays null and callers try Init again on each
 		// show or hide.
-		var g = GameObject.Find("Loader");
-		if (g == null) return;
+		var loaderRoot = GameObject.Find("Loader");
+		if (loaderRoot == null) return;
 		// The overlay must be the first child of "Loader", with children named "Text", "Slider"
 		// and "Tips".
-		_loader = g.transform.GetChild(0).gameObject;
+		_loader = loaderRoot.transform.GetChild(0).gameObject;
 		_message = _loader.transform.FindChild("Text").GetComponent<Text>();
 		_slider = _loader.transform.FindChild("Slider").GetComponent<Slider>();
 		_tip = _loader.transform.FindChild("Tips").gameObject;
@@ -47,24 +47,24 @@ public class PlayServices : Singleton<PlayServices>
 
 		// A non-zero value means progress mode: opaque backdrop with slider and tips. Zero means
 		// message mode at 75% opacity.
-		var s = Mathf.Abs(slidervalue) > Mathf.Epsilon; // is slider shown
+		var showSlider = Mathf.Abs(slidervalue) > Mathf.Epsilon;
 
 		if (_loader == null) Init();
 
 		if (_loader != null)
 		{
-			_message.gameObject.SetActive(!s);
+			_message.gameObject.SetActive(!showSlider);
 			_loader.SetActive(true);
-			_loader.GetComponent<Image>().color = s ? new Color(0, 0, 0, 1) : new Color(0, 0, 0, 0.75f);
+			_loader.GetComponent<Image>().color = showSlider ? new Color(0, 0, 0, 1) : new Color(0, 0, 0, 0.75f);
 		}
 
 		if (_slider != null)
 		{
-			_slider.gameObject.SetActive(s);
+			_slider.gameObject.SetActive(showSlider);
 			_slider.value = slidervalue;
 		}
 
-		if (_tip != null) if (_tip.activeSelf != s) _tip.SetActive(s);
+		if (_tip != null) if (_tip.activeSelf != showSlider) _tip.SetActive(showSlider);
 
 		// Each call starts the 20 s timeout over. HideLoader stops it.
 		StopAllCoroutines();
