@@ -21,15 +21,15 @@ public static class Serializer {
     }
 
     public static SphericalHarmonicsL2[] DeSerializeSH(float[] array) {
-        int a = 0;
+        int index = 0;
         // Integer division drops a trailing partial probe; e.g. 60 floats give 2 probes and 6
         // floats are ignored.
         SphericalHarmonicsL2[] ret = new SphericalHarmonicsL2[array.Length / 27];
         for (int j = 0; j < ret.Length; j++) {
             for (int k = 0; k < 3; k++) {
                 for (int i = 0; i < 9; i++) {
-                    ret[j][k, i] = array[a];
-                    a++;
+                    ret[j][k, i] = array[index];
+                    index++;
                 }
             }
         }
