@@ -18,7 +18,7 @@ public class AndroidAdMobProvider : Singleton<AndroidAdMobProvider>, IAdProvider
         Singleton<Dispather>.GetInstance().Logger.WriteLog("Not implemented in AndroidAdMobProvider");
     }
 
-    protected string GetInterstitalID()
+    protected string GetInterstitialID()
     {
         return "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
     }
