@@ -9,7 +9,7 @@ public class ShopGoodsInfo : MonoBehaviour
     #region variable
 
     #region debug info header
-    const string d = "ShopInfo ";
+    const string LogPrefix = "ShopInfo ";
     #endregion
 
     #region some const
@@ -150,7 +150,7 @@ public class ShopGoodsInfo : MonoBehaviour
         SightsDropdown.onValueChanged.AddListener(EquipScope);
         Silencer.onValueChanged.AddListener((bool a) => { EquipSilencer(); });
         Laser.onValueChanged.AddListener((bool a) => { EquipLaser(); });
-        Grenade.onValueChanged.AddListener((bool a) => { EquipGreande(); });
+        Grenade.onValueChanged.AddListener((bool a) => { EquipGrenade(); });
         // Waits one frame so other objects finish their own Start before the equipped heavy weapon
         // is shown.
         yield return null;
@@ -239,11 +239,11 @@ public class ShopGoodsInfo : MonoBehaviour
             }
         }
         Silencer.gameObject.transform.parent.gameObject.SetActive(CurrentItem.Attachments.Find(query =>
-            query.Type == Weapon.AttachmentType.Silencer) == null ? false : true);
+            query.Type == Weapon.AttachmentType.Silencer) != null);
         Laser.gameObject.transform.parent.gameObject.SetActive(CurrentItem.Attachments.Find(query =>
-            query.Type == Weapon.AttachmentType.Laser) == null ? false : true);
+            query.Type == Weapon.AttachmentType.Laser) != null);
         Grenade.gameObject.transform.parent.gameObject.SetActive(CurrentItem.Attachments.Find(query =>
-            query.Type == Weapon.AttachmentType.GrenadeLauncher) == null ? false : true);
+            query.Type == Weapon.AttachmentType.GrenadeLauncher) != null);
         Silencer.isOn = PlayerBinaryDataManager.WeaponsData.GetSilencer(SKU);
         Laser.isOn = PlayerBinaryDataManager.WeaponsData.GetLaser(SKU);
         Grenade.isOn = PlayerBinaryDataManager.WeaponsData.GetGrenadeLaucher(SKU);
@@ -478,16 +478,16 @@ public class ShopGoodsInfo : MonoBehaviour
 
     public void EquipThis()
     {
-        Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { d, CurrentItem.Slot });
+        Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { LogPrefix, CurrentItem.Slot });
         // Items with no light or heavy slot change nothing, but the screen still reloads.
         if (CurrentItem.Slot == Weapon._Slot.LightWeapon)
         {
-            Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { d, "Set ", currentSKU, " as light weapon" });
+            Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { LogPrefix, "Set ", currentSKU, " as light weapon" });
             PlayerBinaryDataManager.WeaponsData.LightWeapon = currentSKU;
         }
         if (CurrentItem.Slot == Weapon._Slot.HeavyWeapon)
         {
-            Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { d, "Set ", currentSKU, " as heavy weapon" });
+            Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { LogPrefix, "Set ", currentSKU, " as heavy weapon" });
             PlayerBinaryDataManager.WeaponsData.HeavyWeapon = currentSKU;
         }
         Reload();
@@ -543,7 +543,7 @@ public class ShopGoodsInfo : MonoBehaviour
         Reload();
     }
 
-    private void EquipGreande()
+    private void EquipGrenade()
     {
         if (!this.Grenade.gameObject.activeSelf)
         {
@@ -581,11 +581,11 @@ public class ShopGoodsInfo : MonoBehaviour
 
     public void Prev()
     {
-        AllGoodsLoader.ShopItem[] array = FindObjectOfType<AllGoodsLoader>().Goods.ToArray();
+        AllGoodsLoader.ShopItem[] goods = FindObjectOfType<AllGoodsLoader>().Goods.ToArray();
         int id = -1;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < goods.Length; i++)
         {
-            if (array[i].SKU == currentSKU)
+            if (goods[i].SKU == currentSKU)
             {
                 id = i;
                 break;
@@ -595,22 +595,22 @@ public class ShopGoodsInfo : MonoBehaviour
         // -1 and this also lands on the last item.
         if (id - 1 < 0)
         {
-            id = array.Length - 1;
+            id = goods.Length - 1;
         }
         else
         {
             id--;
         }
-        LoadInfo(array[id].SKU);
+        LoadInfo(goods[id].SKU);
     }
 
     public void Next()
     {
-        AllGoodsLoader.ShopItem[] array = FindObjectOfType<AllGoodsLoader>().Goods.ToArray();
+        AllGoodsLoader.ShopItem[] goods = FindObjectOfType<AllGoodsLoader>().Goods.ToArray();
         int id = -1;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < goods.Length; i++)
         {
-            if (array[i].SKU == currentSKU)
+            if (goods[i].SKU == currentSKU)
             {
                 id = i;
                 break;
@@ -618,7 +618,7 @@ public class ShopGoodsInfo : MonoBehaviour
         }
         // Wraps from the last item to the first. An unknown current SKU also leads to the first
         // item.
-        if (id + 1 > array.Length - 1)
+        if (id + 1 > goods.Length - 1)
         {
             id = 0;
         }
@@ -626,6 +626,6 @@ public class ShopGoodsInfo : MonoBehaviour
         {
             id++;
         }
-        LoadInfo(array[id].SKU);
+        LoadInfo(goods[id].SKU);
     }
 }
