@@ -170,12 +170,12 @@ public class MessageBox : SingletonTemporary<MessageBox> {
         ShowMessage(Singleton<LocalizationManager>.GetInstance().Localize("<TipMove>"), MessageType.Info, DefaultShowTime, DefaultDelayTime);
     }
 
-    private bool iStopTipShowed = false;
+    private bool isStopTipShowed = false;
     public void ShowStopTip(bool force = false)
     {
         if (!isTooltipEnabled()) { return; }
-        if (iStopTipShowed && !force) { return; }
-        iStopTipShowed = true;
+        if (isStopTipShowed && !force) { return; }
+        isStopTipShowed = true;
         ShowMessage(Singleton<LocalizationManager>.GetInstance().Localize("<TipStop>"), MessageType.Info, DefaultShowTime, DefaultDelayTime);
     }
 
