@@ -20,19 +20,18 @@ public class Level : MonoBehaviour {
 	}
 
 	public void SetLevelData() {
-		Levels_Manager.Level l = Levels_Manager.GetInstance().GetLevelByID(id);
-		LevelData pl = PlayerBinaryDataManager.GetLevelData(id);
+		Levels_Manager.Level level = Levels_Manager.GetInstance().GetLevelByID(id);
+		LevelData levelData = PlayerBinaryDataManager.GetLevelData(id);
 		// Keeps the existing sprite when the level has no icon.
-		image.sprite = l.Icon ?? image.sprite;
-		text.text = LocalizationManager.GetInstance().Localize(l.Name);
-		int _stars = pl.Stars;
+		image.sprite = level.Icon ?? image.sprite;
+		text.text = LocalizationManager.GetInstance().Localize(level.Name);
         for(int i = 0; i < Stars.Length; i++)
-            Stars[i].SetActive(_stars - 1 >= i);
+            Stars[i].SetActive(levelData.Stars - 1 >= i);
         // Locked when an unlock level is set and not completed.
-        Lock.SetActive(!string.IsNullOrEmpty(l.UnlockID) && !PlayerBinaryDataManager.GetLevelData(l.UnlockID).isCompleted);
+        Lock.SetActive(!string.IsNullOrEmpty(level.UnlockID) && !PlayerBinaryDataManager.GetLevelData(level.UnlockID).isCompleted);
         // Locked overrides the line above; the child "Text" under Lock is hidden then and shown
         // otherwise, and must exist.
-        if (l.Locked) {
+        if (level.Locked) {
             Lock.SetActive(true);
             Lock.transform.FindChild("Text").gameObject.SetActive(false);
         }
