@@ -58,15 +58,13 @@ public class Levels_Manager : Singleton<Levels_Manager> {
     {
         LevelData ld = PlayerBinaryDataManager.GetLevelData(id);
         ld.Checkpoints.Clear();
-        LevelData.Checkpoint point = new LevelData.Checkpoint();
-        ld.Checkpoints.Add(point);
+        ld.Checkpoints.Add(new LevelData.Checkpoint());
         PlayerBinaryDataManager.SetLevelData(id, ld);
     }
 
     public void Continue()
     {
-       string lastID = PlayerBinaryDataManager.LastLevelID;
-       LoadLevel(lastID);
+       LoadLevel(PlayerBinaryDataManager.LastLevelID);
     }
 
     public Level GetLevelByID(string id)
@@ -142,8 +140,7 @@ public class Levels_Manager : Singleton<Levels_Manager> {
         // menu is loaded instead.
         LevelData ld = PlayerBinaryDataManager.GetLevelData(currentLevel.NextLevelID);
         ld.Checkpoints.Clear();
-        LevelData.Checkpoint point = new LevelData.Checkpoint();
-        ld.Checkpoints.Add(point);
+        ld.Checkpoints.Add(new LevelData.Checkpoint());
         PlayerBinaryDataManager.SetLevelData(currentLevel.NextLevelID, ld);
 
         if (GetLevelByID(currentLevel.NextLevelID).Locked)

@@ -287,8 +287,7 @@ using System.Collections;
         public string GetTimeAsString()
         {            
             // Example: 125 seconds gives "2:05"; minutes are not zero-padded.
-            string result = (time / 60).ToString() + ":" + ((time % 60) > 9 ? string.Empty : "0") + (time % 60).ToString();
-            return result;
+            return (time / 60).ToString() + ":" + ((time % 60) > 9 ? string.Empty : "0") + (time % 60).ToString();
         }
 
         #endregion
