@@ -27,8 +27,8 @@ public class RankIcon : MonoBehaviour
 
 	private void UpdateIcon()
 	{
-		var m = StatisticsManager.GetInstance().GetLevelColor(_Value);
-		int i;
+		var material = StatisticsManager.GetInstance().GetLevelColor(_Value);
+		int iconCount;
 		// The icon count runs 1 to 5 and repeats every five levels: level 7 shows 2 and level 25
 		// shows 5. Levels outside 1..25 show none.
 		switch (_Value)
@@ -38,59 +38,59 @@ public class RankIcon : MonoBehaviour
 			case 11:
 			case 16:
 			case 21:
-				i = 1;
+				iconCount = 1;
 				break;
 			case 2:
 			case 7:
 			case 12:
 			case 17:
 			case 22:
-				i = 2;
+				iconCount = 2;
 				break;
 			case 3:
 			case 8:
 			case 13:
 			case 18:
 			case 23:
-				i = 3;
+				iconCount = 3;
 				break;
 			case 4:
 			case 9:
 			case 14:
 			case 19:
 			case 24:
-				i = 4;
+				iconCount = 4;
 				break;
 			case 5:
 			case 10:
 			case 15:
 			case 20:
 			case 25:
-				i = 5;
+				iconCount = 5;
 				break;
 			default:
-				i = 0;
+				iconCount = 0;
 				break;
 		}
 
 		if (layout == null) GetLayout();
 
 		// -30 + 6 × count, clamped: 1 icon gives -20 and 5 icons give -10.
-		layout.spacing = Mathf.Clamp(-30 + 6 * i, -20, -10);
-		var j = 0;
+		layout.spacing = Mathf.Clamp(-30 + 6 * iconCount, -20, -10);
+		var shown = 0;
 		for (var c = 0; c < gameObject.transform.childCount; c++)
 		{
-			var o = transform.GetChild(c).gameObject;
-			// Turns on only the first i children. Each child needs an SVGImage component.
-			if (j < i)
+			var icon = transform.GetChild(c).gameObject;
+			// Turns on only the first iconCount children. Each child needs an SVGImage component.
+			if (shown < iconCount)
 			{
-				o.SetActive(true);
-				o.GetComponent<SVGImporter.SVGImage>().material = m;
-				j++;
+				icon.SetActive(true);
+				icon.GetComponent<SVGImporter.SVGImage>().material = material;
+				shown++;
 			}
 			else
 			{
-				o.SetActive(false);
+				icon.SetActive(false);
 			}
 		}
 	}

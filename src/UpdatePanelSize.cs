@@ -13,14 +13,14 @@ public class UpdatePanelSize : MonoBehaviour {
 
     public void SetTransform()
     {
-        var i = 0;
+        var activeChildren = 0;
         foreach (Transform child in transform)
         {
             if (child.gameObject.activeSelf)
             {
-                i++;
+                activeChildren++;
             }
         }
-        rect.sizeDelta = size * i;
+        rect.sizeDelta = size * activeChildren;
     }
 }
