@@ -46,31 +46,31 @@ public class SetUIColor : MonoBehaviour
     Color getColor(UIColor uicolor, UITransparency uitransparency)
     {
         // Starts opaque, so an unlisted transparency keeps alpha at 1.
-        float temp = 1;
+        float alpha = 1;
         switch (uitransparency)
         {
             case UITransparency._100:
-                temp = 1;
+                alpha = 1;
                 break;
 
             case UITransparency._75:
-                temp = .75f;
+                alpha = .75f;
                 break;
 
             case UITransparency._50:
-                temp = .5f;
+                alpha = .5f;
                 break;
 
             case UITransparency._25:
-                temp = .25f;
+                alpha = .25f;
                 break;
 
             case UITransparency._10:
-                temp = .1f;
+                alpha = .1f;
                 break;
 
             case UITransparency._0:
-                temp = 0;
+                alpha = 0;
                 break;
         }
 
@@ -79,21 +79,21 @@ public class SetUIColor : MonoBehaviour
         switch (uicolor)
         {
             case UIColor.MainColor:
-                return getColorFromFloats(250, 220, 20, temp);
+                return getColorFromFloats(250, 220, 20, alpha);
             case UIColor.OrangeColor:
-                return getColorFromFloats(250, 165, 25, temp);
+                return getColorFromFloats(250, 165, 25, alpha);
             case UIColor.WhiteColor:
-                return getColorFromFloats(255, 255, 255, temp);
+                return getColorFromFloats(255, 255, 255, alpha);
             case UIColor.BlackColor:
-                return getColorFromFloats(0, 0, 0,temp);
+                return getColorFromFloats(0, 0, 0,alpha);
             case UIColor.RedColor:
-                return getColorFromFloats(255, 0, 0,temp);
+                return getColorFromFloats(255, 0, 0,alpha);
             case UIColor.GreenColor:
-                return getColorFromFloats(0, 255, 0,temp);
+                return getColorFromFloats(0, 255, 0,alpha);
             case UIColor.CyanColor:
-                return getColorFromFloats(0, 255, 255,temp);
+                return getColorFromFloats(0, 255, 255,alpha);
             case UIColor.GrayColor:
-                return getColorFromFloats(50, 50, 50,temp);
+                return getColorFromFloats(50, 50, 50,alpha);
             default:
                 return Color.white;
         }
