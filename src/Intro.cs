@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 
 /// <summary>
-/// Fades the logo in and out once per run; showen is static so later scene loads skip to hiding the
+/// Fades the logo in and out once per run; shown is static so later scene loads skip to hiding the
 /// images.
 /// </summary>
 public class Intro : MonoBehaviour {
@@ -11,10 +11,10 @@ public class Intro : MonoBehaviour {
     public Image LogoBack;
 
     private float t;
-    public static bool showen;
+    public static bool shown;
 
     IEnumerator Start() {
-        if(!showen) {
+        if(!shown) {
             Logo.color = Color.black;
             LogoBack.color = Color.black;
             yield return null;
@@ -41,7 +41,7 @@ public class Intro : MonoBehaviour {
 
         Logo.gameObject.SetActive(false);
 
-        if(!showen) {
+        if(!shown) {
             t = 0;
             while(t < 1f) {
                 LogoBack.color = Color.Lerp(Color.black, Color.clear, t);
@@ -52,7 +52,7 @@ public class Intro : MonoBehaviour {
         }
 
         LogoBack.gameObject.SetActive(false);
-        showen = true;
+        shown = true;
 
         yield return null;
     }

@@ -22,7 +22,7 @@ public abstract class GameTest : IDisposable
         StandIn.LogToConsole = false;
         Application.logMessageReceived += OnLog;
         UnityEngine.Analytics.Analytics.Sent.Clear();
-        Intro.showen = true;
+        Intro.shown = true;
     }
 
     void OnLog(string condition, string stackTrace, LogType type)

@@ -31,7 +31,7 @@ public class MenuTests : GameTest
     [Fact]
     public void M2_IntroFadesOutOncePerRunAndTheGenuineCheckReports()
     {
-        Intro.showen = false;
+        Intro.shown = false;
         Boot();
         Assert.True(Find("Canvas/LogoBack/Logo").activeSelf);
         Wait(2f);
