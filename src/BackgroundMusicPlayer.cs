@@ -12,13 +12,13 @@ public class BackgroundMusicPlayer : Singleton<BackgroundMusicPlayer>
 
     IEnumerator Start()
     {
-        List<AudioMixerGroup> Mixer = new List<AudioMixerGroup>();
-        Mixer.AddRange(Resources.FindObjectsOfTypeAll<AudioMixerGroup>());
+        List<AudioMixerGroup> MixerGroups = new List<AudioMixerGroup>();
+        MixerGroups.AddRange(Resources.FindObjectsOfTypeAll<AudioMixerGroup>());
 
         AudioSource Source = gameObject.AddComponent<AudioSource>();
         // Uses the mixer group named "Music". If there is none, Find gives null and the source
         // plays to the default output.
-        Source.outputAudioMixerGroup = Mixer.Find(query => query.name == "Music");
+        Source.outputAudioMixerGroup = MixerGroups.Find(query => query.name == "Music");
         Source.clip = Music;
         Source.spatialBlend = 0f;
 		Source.bypassEffects = true;

@@ -23,19 +23,19 @@ public class LocalizationManager : Singleton<LocalizationManager>
 			InitOnAwake();
 		}
 		
-		var s = LocalizationData.LocalizationDictionary.Find (   query => query.ID == ID);
+		var entry = LocalizationData.LocalizationDictionary.Find (   query => query.ID == ID);
 		var index = GetLanguage ();
-		if (s==null) {
+		if (entry==null) {
 			return "Not Localized";
 		}
-		if (index == -1 || index >= s.Localized.Count) {
+		if (index == -1 || index >= entry.Localized.Count) {
 			index = LocalizationData.Languages.FindIndex (query => query == SystemLanguage.English);
 		}
-		if ((index == -1)||index >= s.Localized.Count) {
+		if ((index == -1)||index >= entry.Localized.Count) {
 			return "Language Error";
 		}
 		
-		return s.Localized[index];
+		return entry.Localized[index];
 	}
 
 	public bool	HasLocalization(string ID)
