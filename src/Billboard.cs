@@ -13,7 +13,7 @@ public class Billboard : MonoBehaviour {
 	InteractionTarget target;
 	bool	isEndless;
 	bool	Loaded;
-	bool	isVivsible;
+	bool	isVisible;
 	const int speed = 8;
 	Material	CurrentMaterial;
 	float	Distance;
@@ -64,12 +64,12 @@ public class Billboard : MonoBehaviour {
 
 	void OnBecameVisible()
 	{
-		isVivsible = true;
+		isVisible = true;
 		}
 
 		void OnBecameInvisible()
 	{
-		isVivsible = false;
+		isVisible = false;
 		
 	}
 
@@ -77,7 +77,7 @@ public class Billboard : MonoBehaviour {
 		if (!Loaded)
 						return;
 		// Invisible markers skip all work, including the arena-only check.
-		if (!isVivsible)
+		if (!isVisible)
 						return;
 
 		if (InEndlessOnly && !isEndless) {

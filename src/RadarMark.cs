@@ -22,7 +22,7 @@ public class RadarMark : MonoBehaviour {
 
     private bool Loaded;
 
-    private bool isVivsible;
+    private bool isVisible;
 
     void OnEnable() {
         if(isActiveAndEnabled) {
