@@ -15,7 +15,7 @@ public class InteractionTarget_Barricade : InteractionTarget
 	protected override void Init()
 	{
 		aiAgent = aiAgent ?? GetComponent<AI_Agent>();
-		aiAgent.OnHealthChanged += ShowBarrcadeMesh;
+		aiAgent.OnHealthChanged += ShowBarricadeMesh;
 		// Arenas start with it down. Other levels start at 300 with Interactable false.
 		aiAgent.Health = Levels_Manager.GetInstance().currentLevel.isArena ? 0 : 300;
 		Interactable = aiAgent.Health == 0;
@@ -29,7 +29,7 @@ public class InteractionTarget_Barricade : InteractionTarget
 		aiAgent.ShowOnRadar = Interactable;
 	}
 
-	private void ShowBarrcadeMesh()
+	private void ShowBarricadeMesh()
 	{
 		// Above half of BaseHealth shows Full, above 0 shows Half, and 0 or less shows Destroyed.
 		// With a BaseHealth of 300: 151 shows Full and 150 shows Half.
@@ -67,7 +67,7 @@ public class InteractionTarget_Barricade : InteractionTarget
 	public override void Interact(bool byscript = false)
 	{
 		// Rebuilding restores it to full BaseHealth. Destroying sets health to 0, which triggers
-		// Die through ShowBarrcadeMesh.
+		// Die through ShowBarricadeMesh.
 		if (aiAgent.Health <= 0)
 		{
 			Dispather.GetInstance().Achievements.UnlockAchievement(AchievementListZD1.achievement_eat_this);
