@@ -7,9 +7,9 @@ using UnityEngine.UI;
 /// </summary>
 public class ObjectiveManager : MonoBehaviour {
     /// <summary>
-    /// Distance used by CheckTarget, where it appears as 3 * 3.
+    /// Distance within which CheckTarget counts the target as reached.
     /// </summary>
-    private const float Treshold = 3;
+    private const float Threshold = 3;
 
     [Header("Goals UI")]
     public GameObject TimeIcon;
@@ -228,7 +228,7 @@ public class ObjectiveManager : MonoBehaviour {
     /// Compares squared distances to avoid a square root; the camera counts as the player.
     /// </summary>
     void CheckTarget() {
-        if(Target != null && Vector3.SqrMagnitude(Camera.main.transform.position - Target.position) < 3 * 3) {
+        if(Target != null && Vector3.SqrMagnitude(Camera.main.transform.position - Target.position) < Threshold * Threshold) {
             TargetReach();
         }
     }
