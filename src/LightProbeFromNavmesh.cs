@@ -106,10 +106,10 @@ public class LightProbeFromNavmesh : MonoBehaviour
 	public void GenerateGO()
 	{
 		// Existing points are destroyed first so repeated runs do not stack duplicates.
-		GameObject[] al = GameObject.FindGameObjectsWithTag("SpawnPoint");
-		for(int i = 0; i<al.Length; i++)
+		GameObject[] oldPoints = GameObject.FindGameObjectsWithTag("SpawnPoint");
+		for(int i = 0; i<oldPoints.Length; i++)
 		{
-			DestroyImmediate(al[i]);
+			DestroyImmediate(oldPoints[i]);
 		}
 		
 		// Only refreshes WeldedProbes as candidate positions. The LightProbeGroup is left
@@ -118,8 +118,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
 		NavMeshPath p = new NavMeshPath();
 		
 		//cache the Start Point position
-		GameObject inis = GameObject.FindGameObjectWithTag("StartPoint");
-		Vector3 ini = inis.transform.position;
+		Vector3 ini = GameObject.FindGameObjectWithTag("StartPoint").transform.position;
 		//sample the start point on Navmesh
 		NavMeshHit hit;
 		// Snaps the start onto the navmesh, searching within 10 units.
@@ -146,13 +145,13 @@ public class LightProbeFromNavmesh : MonoBehaviour
 					{
 						max = Vector3Extension.sqrMagnitude(p.corners);
 					}
-					GameObject lpm = new GameObject("Point_" + (100 + i).ToString());
+					GameObject point = new GameObject("Point_" + (100 + i).ToString());
 					
 					//the new GameObject must be repositioned
-					lpm.transform.position = hit2.position;
+					point.transform.position = hit2.position;
 					
-					lpm.tag = "SpawnPoint";
-					lpm.layer = 18;
+					point.tag = "SpawnPoint";
+					point.layer = 18;
 
 					
 					//if SpawnPoints doesn't exist a new one is created
@@ -162,9 +161,9 @@ public class LightProbeFromNavmesh : MonoBehaviour
 						np.transform.position = Vector3.zero;
 					}
 
-					lpm.transform.SetParent(GameObject.Find("SpawnPoints").transform);
+					point.transform.SetParent(GameObject.Find("SpawnPoints").transform);
 
-					SpawnPoint sp = lpm.AddComponent<SpawnPoint>();
+					SpawnPoint sp = point.AddComponent<SpawnPoint>();
 
 					sp.DistanceFromStart = Vector3Extension.sqrMagnitude(p.corners);
 				}
@@ -173,10 +172,10 @@ public class LightProbeFromNavmesh : MonoBehaviour
 
 		// Rescales every active SpawnPoint, not only those made above. For example, max 900 and a
 		// value of 450 give 0.5.
-		SpawnPoint[] c = GameObject.FindObjectsOfType<SpawnPoint>();
-		for (int i = 0; i < c.Length; i++)
+		SpawnPoint[] spawnPoints = GameObject.FindObjectsOfType<SpawnPoint>();
+		for (int i = 0; i < spawnPoints.Length; i++)
 		{
-			c[i].DistanceFromStart = Mathf.Clamp(c[i].DistanceFromStart / max,0, 1);
+			spawnPoints[i].DistanceFromStart = Mathf.Clamp(spawnPoints[i].DistanceFromStart / max,0, 1);
 		}
 	}
 	
@@ -231,12 +230,12 @@ public class LightProbeFromNavmesh : MonoBehaviour
 
 		// The cell count is floor(size / threshold), at least 1. A size of 20 with 8 gives 2 cells of
 		// 10 each; a size of 5 gives 1 cell of 5.
-		int GeneratorType_ix = Mathf.Max(1, (int)(boxCollider.size.x / EdgeSplitThreshold));
-		int GeneratorType_iz = Mathf.Max(1, (int)(boxCollider.size.z / EdgeSplitThreshold));
+		int cellsX = Mathf.Max(1, (int)(boxCollider.size.x / EdgeSplitThreshold));
+		int cellsZ = Mathf.Max(1, (int)(boxCollider.size.z / EdgeSplitThreshold));
 
 		for (int i=0;i<Layers.Count;i++)
 		{
-			GenerateProbesArray(Layers[i], GeneratorType_ix, GeneratorType_iz, boxCollider.size.x / GeneratorType_ix, boxCollider.size.z / GeneratorType_iz);
+			GenerateProbesArray(Layers[i], cellsX, cellsZ, boxCollider.size.x / cellsX, boxCollider.size.z / cellsZ);
 		}
 
 		Probes = gameObject.GetComponent<LightProbeGroup>();
@@ -323,7 +322,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
 			SortEdges();
 			Utils.RemoveDuplicates(ref Edges);
 			// Lengths are computed after deduplication so EdgesLength stays aligned with Edges.
-			CalculateEdgesLebgth();
+			CalculateEdgesLength();
 			CalculatePolygonArea();
 			AddCornerProbes();
 			AddLongEdgeProbes();
@@ -444,9 +443,9 @@ public class LightProbeFromNavmesh : MonoBehaviour
 
 
 	/// <summary>
-	/// Calculates the edges lebgth.
+	/// Calculates the edges length.
 	/// </summary>
-	void CalculateEdgesLebgth()
+	void CalculateEdgesLength()
 	{
 		foreach (Vector2 edge in Edges)
 		{
@@ -513,14 +512,14 @@ public class LightProbeFromNavmesh : MonoBehaviour
 				{
 					for (int ii = 1; ii <= times - 1; ii++)
 					{
-						Vector3 Pdef = Vertices[(int)Edges[i].x];
-						Vector3 Pghi = Vertices[(int)Edges[i].y];
+						Vector3 edgeStart = Vertices[(int)Edges[i].x];
+						Vector3 edgeEnd = Vertices[(int)Edges[i].y];
 
 						// Each axis runs from the edge's first end to its other end, so the points lie on
 						// the edge whichever way it slopes.
-						float posx = Pdef.x + (Pghi.x - Pdef.x) / times * ii;
-						float posy = Pdef.y + (Pghi.y - Pdef.y) / times * ii;
-						float posz = Pdef.z + (Pghi.z - Pdef.z) / times * ii;
+						float posx = edgeStart.x + (edgeEnd.x - edgeStart.x) / times * ii;
+						float posy = edgeStart.y + (edgeEnd.y - edgeStart.y) / times * ii;
+						float posz = edgeStart.z + (edgeEnd.z - edgeStart.z) / times * ii;
 
 						Vector3 P = new Vector3(posx, posy, posz);
 
@@ -619,10 +618,10 @@ public class LightProbeFromNavmesh : MonoBehaviour
 
 					// The sum of two unit vectors bisects their angle. Two bisectors meet at the
 					// incentre, which lies inside the triangle.
-					Vector3 dbcc = dab + dac;  //bisectrix for point a
-					Vector3 dcbc = (Vector3.Normalize(a - b)) + dbc;  //bisectrix for point b
+					Vector3 bisectorA = dab + dac;  //bisectrix for point a
+					Vector3 bisectorB = (Vector3.Normalize(a - b)) + dbc;  //bisectrix for point b
 
-					Vector3 intersectionPoint = LineLineIntersection(a, dbcc, b, dcbc);
+					Vector3 intersectionPoint = LineLineIntersection(a, bisectorA, b, bisectorB);
 
 					for (int j = 0; j < Layers.Count; j++)
 					{
@@ -650,16 +649,16 @@ public class LightProbeFromNavmesh : MonoBehaviour
 		Vector3 normal = Vector3.Cross(directionD, directionE);
 		Vector3 w = originD - originE;
 		// Dividing by the largest component of the normal avoids dividing by a tiny value.
-		float f = Mathf.Abs(normal.x);
+		float ax = Mathf.Abs(normal.x);
 		float ay = Mathf.Abs(normal.y);
 		float az = Mathf.Abs(normal.z);
 		float ss;
-		if (az > f && az > ay)
+		if (az > ax && az > ay)
 		{
 
 			ss = (w.x * directionE.y - w.y * directionE.x) / normal.z;
 		}
-		else if (f > ay)
+		else if (ax > ay)
 		{
 			ss = (w.y * directionE.z - w.z * directionE.y) / normal.x;
 		}
