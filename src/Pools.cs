@@ -22,9 +22,9 @@ public class Pools : MonoBehaviour {
 
         static Pool<GameObject>[] LoadEnemies(string path) {
             List<Pool<GameObject>> poolList = new List<Pool<GameObject>>();
-            Object[] arr = Resources.LoadAll(path);
-            for (int i = 0; i != arr.Length; i++) {
-                GameObject go = arr[i] as GameObject;
+            Object[] assets = Resources.LoadAll(path);
+            for (int i = 0; i != assets.Length; i++) {
+                GameObject go = assets[i] as GameObject;
                 // go is declared inside the loop, so each factory lambda captures its own prefab.
                 poolList.Add(new Pool<GameObject>(() => { return CreateEnemy(go); }, ResetEnemy, DefaultPoolSize, go.name));
             }
@@ -41,9 +41,9 @@ public class Pools : MonoBehaviour {
             enemy.GetComponent<CharacterShadows>().Init();
             // Throws if the prefab has no RadarMark anywhere beneath it, inactive ones included.
             enemy.GetComponentsInChildren<RadarMark>(true)[0].GetMaterial();
-            var dmgs = enemy.GetComponentsInChildren<Zombie_Damager>(true);
-            for (int i = 0; i != dmgs.Length; i++)
-                dmgs[i].Init();
+            var damagers = enemy.GetComponentsInChildren<Zombie_Damager>(true);
+            for (int i = 0; i != damagers.Length; i++)
+                damagers[i].Init();
             enemy.GetComponent<AI_Agent_Enemy>().Init();
             return enemy;
         }
@@ -70,9 +70,9 @@ public class Pools : MonoBehaviour {
         
         static Pool<GameObject>[] LoadEffects(string path) {
             List<Pool<GameObject>> poolList = new List<Pool<GameObject>>();
-            Object[] arr = Resources.LoadAll(path);
-            for (int i = 0; i != arr.Length; i++) {
-                GameObject go = arr[i] as GameObject;
+            Object[] assets = Resources.LoadAll(path);
+            for (int i = 0; i != assets.Length; i++) {
+                GameObject go = assets[i] as GameObject;
                 // Effect names must be "name_size_scale", e.g. "Blood_10_0.5" gives a pool of 10
                 // at scale 0.5; a missing part or a bad number throws while loading.
                 int poolSize = System.Convert.ToInt32(go.name.Split('_')[1]);
