@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class EffectManager : Singleton<EffectManager>
 {
-    private const string Class = "EffectManager ";
     private void Start()
     {
         PrewarmEffects();

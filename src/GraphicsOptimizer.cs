@@ -271,6 +271,6 @@ using UnityEngine;
     /// </summary>
     public void AA(bool isOn)
     {
-        QualitySettings.antiAliasing = isOn == true ? 4 : 0;
+        QualitySettings.antiAliasing = isOn ? 4 : 0;
     }
 }

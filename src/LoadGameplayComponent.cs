@@ -147,9 +147,7 @@ public class LoadGameplayComponent : SingletonTemporary<LoadGameplayComponent>
         CharacterController cc = PlayerGO.GetComponent<CharacterController>();
         
         // Puts the bottom of the controller capsule on the hit point, a tiny distance above it.
-        var pos = hit.point - cc.center + new Vector3(0f, cc.height / 2f + Mathf.Epsilon, 0f);
-
-        PlayerTransform.position = pos;
+        PlayerTransform.position = hit.point - cc.center + new Vector3(0f, cc.height / 2f + Mathf.Epsilon, 0f);
         PlayerTransform.rotation = transform.rotation;
     }
 
