@@ -6,10 +6,10 @@ using System.Collections;
 /// </summary>
 public class Edge
 {
+	public int[] vertexIndex = new int[2];
 	/// <summary>
 	/// Both faces equal means no second face has been matched yet.
 	/// </summary>
-	public int[] vertexIndex = new int[2];
 	public int[] faceIndex = new int[2];
 }
 
