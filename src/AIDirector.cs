@@ -24,8 +24,8 @@ public class AIDirector : MonoBehaviour
 	{
 		// The curve rises from 0.3 at time 0 to 1 at time 1, with random offsets in between. For
 		// example, the key at 0.4 lands between 0.6 and 1.0.
-		Keyframe[] kfarray = new Keyframe[] {new   Keyframe (0, 0.3f), new   Keyframe (0.1f, Random.Range(-0.1f,0.5f)+0.3f), new   Keyframe (0.2f, Random.Range(-0f,0.3f)+0.3f), new   Keyframe (0.3f, Random.Range(-0f,0.4f)+0.4f), new   Keyframe (0.4f, Random.Range(-0f,0.4f)+0.6f), new   Keyframe (0.5f, Random.Range(-0f,0.4f)+0.6f), new   Keyframe (0.6f, Random.Range(-0f,0.3f)+0.5f), new   Keyframe (0.7f, Random.Range(-0f,0.1f)+0.5f), new   Keyframe (0.8f, Random.Range(-0.3f,0.3f)+0.7f), new   Keyframe (0.9f, Random.Range(-0f,0.1f)+0.7f), new   Keyframe (1, 1)};
-		HardnessOverDistance = new AnimationCurve (kfarray);
+		Keyframe[] keys = new Keyframe[] {new   Keyframe (0, 0.3f), new   Keyframe (0.1f, Random.Range(-0.1f,0.5f)+0.3f), new   Keyframe (0.2f, Random.Range(-0f,0.3f)+0.3f), new   Keyframe (0.3f, Random.Range(-0f,0.4f)+0.4f), new   Keyframe (0.4f, Random.Range(-0f,0.4f)+0.6f), new   Keyframe (0.5f, Random.Range(-0f,0.4f)+0.6f), new   Keyframe (0.6f, Random.Range(-0f,0.3f)+0.5f), new   Keyframe (0.7f, Random.Range(-0f,0.1f)+0.5f), new   Keyframe (0.8f, Random.Range(-0.3f,0.3f)+0.7f), new   Keyframe (0.9f, Random.Range(-0f,0.1f)+0.7f), new   Keyframe (1, 1)};
+		HardnessOverDistance = new AnimationCurve (keys);
 	}
 
 	public void GenerateLevel (bool destroy = false)
@@ -33,8 +33,8 @@ public class AIDirector : MonoBehaviour
 		Points.Clear ();
 		Points.AddRange (GameObject.FindObjectsOfType<SpawnPoint> ());
 
-		var Start = GameObject.FindGameObjectWithTag ("StartPoint");
-		NavMesh.SamplePosition (Start.transform.position, out starthit, 10, -1);
+		var startPoint = GameObject.FindGameObjectWithTag ("StartPoint");
+		NavMesh.SamplePosition (startPoint.transform.position, out starthit, 10, -1);
 
 		for (int i=0; i<Points.Count; i++) {
 			// Hardness is the curve value at DistanceFromStart, clamped to 0..1.

@@ -43,12 +43,12 @@ public class AI_Agent_Enemy : AI_Agent
         }
         // Each respawn picks a new face variant and blood tint, and resets the burn value on skin
         // and hair.
-        int Value = Utils.RandomRange(0, 7);
+        int face = Utils.RandomRange(0, 7);
         Vector4 Blood = new Vector4(UnityEngine.Random.Range(0f, 0.5f), 1f, UnityEngine.Random.Range(0f, 1f), 1f);
         foreach (var item in ZombieMaterials)
         {
             item.SetInt("_Value", 0);
-            item.SetInt("_Face", Value);
+            item.SetInt("_Face", face);
             item.SetVector("_BloodColor", Blood);
         }
 

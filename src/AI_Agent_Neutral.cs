@@ -24,13 +24,13 @@ public class AI_Agent_Neutral : AI_Agent
         // another meal.
         if (other.tag == "Enemy")
         {
-            AI_Agent_Enemy AIUnit = other.GetComponentInParent<AI_Agent_Enemy>();
-            if (AIUnit.Health > 0 && AIUnit.CurrentTarget == null&&AIUnit.EatTarget==null)
+            AI_Agent_Enemy enemy = other.GetComponentInParent<AI_Agent_Enemy>();
+            if (enemy.Health > 0 && enemy.CurrentTarget == null&&enemy.EatTarget==null)
 
             {
                 // The root bone is the eat target, so zombies approach the body's position.
-                AIUnit.EatTarget = root_bone;
-                AIUnit.GetUnit().SetEat();
+                enemy.EatTarget = root_bone;
+                enemy.GetUnit().SetEat();
             }
         }
     }

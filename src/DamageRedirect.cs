@@ -12,8 +12,8 @@ public class DamageRedirect : MonoBehaviour
         Receiver.SendMessage("TakeDamage", value, SendMessageOptions.DontRequireReceiver);
     }
 
-    void Explosion(Vector3 traget)
+    void Explosion(Vector3 target)
     {
-        Receiver.SendMessage("Explosion", traget, SendMessageOptions.DontRequireReceiver);
+        Receiver.SendMessage("Explosion", target, SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -18,13 +18,13 @@ public class EatTarget : MonoBehaviour
 	{
         if (other.tag == "Enemy")
         {
-            AI_Agent_Enemy AI_Agent = other.GetComponentInParent<AI_Agent_Enemy>();
+            AI_Agent_Enemy enemy = other.GetComponentInParent<AI_Agent_Enemy>();
             // Only a living enemy that is neither chasing a target nor already eating gets
             // assigned, so this marker never replaces an existing target.
-            if (AI_Agent.Health > 0 && AI_Agent.CurrentTarget == null && AI_Agent.EatTarget == null)
+            if (enemy.Health > 0 && enemy.CurrentTarget == null && enemy.EatTarget == null)
             {
-                AI_Agent.EatTarget = Target;
-                AI_Agent.GetUnit().SetEat();
+                enemy.EatTarget = Target;
+                enemy.GetUnit().SetEat();
             }
         }
     }

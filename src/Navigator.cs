@@ -19,9 +19,9 @@ public class Navigator : MonoBehaviour {
             if(!Arrow.activeSelf) {
                 Arrow.SetActive(true);
             }
-            Quaternion _lookrotation = Quaternion.LookRotation((ObjectiveManager.Target.position) - transform.position);
+            Quaternion lookRotation = Quaternion.LookRotation((ObjectiveManager.Target.position) - transform.position);
             // speed is the Slerp rate per second, so higher values track faster.
-            transform.rotation = Quaternion.Slerp(transform.rotation, _lookrotation, speed * Time.deltaTime);
+            transform.rotation = Quaternion.Slerp(transform.rotation, lookRotation, speed * Time.deltaTime);
         }
 	}
 }

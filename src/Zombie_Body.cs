@@ -20,10 +20,10 @@ public class Zombie_Body : Zombie_Damager
         {
             // Each hit reddens the zombie's materials by damage/10 on x, capped at 1.07. For
             // example, 5 damage adds 0.5.
-            Vector4 vector = material.GetVector("_BloodColor");
-            vector.x += damage / 10.0f;
-            vector.x = Mathf.Clamp(vector.x, 0, 1.07f);
-            material.SetVector("_BloodColor", vector);
+            Vector4 bloodColor = material.GetVector("_BloodColor");
+            bloodColor.x += damage / 10.0f;
+            bloodColor.x = Mathf.Clamp(bloodColor.x, 0, 1.07f);
+            material.SetVector("_BloodColor", bloodColor);
         }
         Agent.TakeDamage(damage * DamageMultiplier);
     }
