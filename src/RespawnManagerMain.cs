@@ -16,7 +16,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
 
     const float MinRange = 15f; // Minimum range between spawnpoint and player
 
-    const int NormalEnemiesLinit = 15;
+    const int NormalEnemiesLimit = 15;
     const int LowEnemiesLimit = 8;
 
     const float LongSpawnDelay = 6f;
@@ -54,7 +54,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
     NewAI.AIUnitState _state;
 
     bool _despawnDaemonRunning;
-    Coroutine _desapwnDaemonHandler;
+    Coroutine _despawnDaemonHandler;
 
     /// <summary>
     /// Handles at most one queued enemy per frame. Enemies in any state outside this switch are
@@ -99,7 +99,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
     /// <summary>
     /// Eight enemies when skinned meshes are limited, otherwise fifteen.
     /// </summary>
-    int _maxActiveEnemies = Singleton<GraphicsOptimizer>.GetInstance().isLimitSkinnedMeshes ? LowEnemiesLimit : NormalEnemiesLinit;
+    int _maxActiveEnemies = Singleton<GraphicsOptimizer>.GetInstance().isLimitSkinnedMeshes ? LowEnemiesLimit : NormalEnemiesLimit;
 
     YieldInstruction _longDelay = new WaitForSeconds(LongSpawnDelay);
 
@@ -168,7 +168,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
 
         if (!_despawnDaemonRunning && isActiveAndEnabled)
         {
-            _desapwnDaemonHandler = StartCoroutine(DespawnDaemon());
+            _despawnDaemonHandler = StartCoroutine(DespawnDaemon());
         }
     }
 
@@ -186,7 +186,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
         if (_despawnDaemonRunning)
         {
             _despawnDaemonRunning = false;
-            StopCoroutine(_desapwnDaemonHandler);
+            StopCoroutine(_despawnDaemonHandler);
         }
 
         _spawnQueue.Clear();
@@ -301,11 +301,11 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
                     return;
                 }
 
-                NavMesh.SamplePosition(Player.position, out _cachedNavmeshHit01, 5f, -1);
+                NavMesh.SamplePosition(Player.position, out _playerNavmeshHit, 5f, -1);
 
                 // The point has to be visible from the player and reachable on the navmesh from
                 // the player's sampled position.
-                if (CheckPoint(_mobSpawnPoint) && Utils.HasNavMeshPath(_cachedNavmeshHit01.position, _mobSpawnPoint.transform.position))
+                if (CheckPoint(_mobSpawnPoint) && Utils.HasNavMeshPath(_playerNavmeshHit.position, _mobSpawnPoint.transform.position))
                 {
                     SpawnMob(_mobSpawnPoint);
 
@@ -337,10 +337,10 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
                     continue;
                 }
 
-                NavMesh.SamplePosition(_mobQueue[i].transform.position, out _cachedNavmeshHit03, 2f, -1);
-                NavMesh.SamplePosition(Player.position, out _cachedNavmeshHit04, 2f, -1);
+                NavMesh.SamplePosition(_mobQueue[i].transform.position, out _mobPointNavmeshHit, 2f, -1);
+                NavMesh.SamplePosition(Player.position, out _mobPlayerNavmeshHit, 2f, -1);
 
-                if (_mobQueue[i] != null && CheckPoint(_mobQueue[i]) && Utils.HasNavMeshPath(_cachedNavmeshHit03.position, _cachedNavmeshHit04.position))
+                if (_mobQueue[i] != null && CheckPoint(_mobQueue[i]) && Utils.HasNavMeshPath(_mobPointNavmeshHit.position, _mobPlayerNavmeshHit.position))
                 {
                     if (isActiveAndEnabled)
                     {
@@ -502,14 +502,14 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
     {
         _spawnDaemonRunning = true;
 
-        NavMesh.SamplePosition(GameObject.FindGameObjectWithTag("StartPoint").transform.position, out _cachedNavmeshHit02, 10f, -1);
-        Vector3 startPointPosition = _cachedNavmeshHit02.position;
+        NavMesh.SamplePosition(GameObject.FindGameObjectWithTag("StartPoint").transform.position, out _startNavmeshHit, 10f, -1);
+        Vector3 startPointPosition = _startNavmeshHit.position;
 
         if (_spawnQueue.Count > _maxActiveEnemies && !_arenamode)
         {
-            NavMesh.SamplePosition(Player.position, out _cachedNavmeshHit01, 5f, -1);
+            NavMesh.SamplePosition(Player.position, out _playerNavmeshHit, 5f, -1);
             // Takes the square root, treating NavMeshDistance as a squared length.
-            float distanceFromPlayer = Mathf.Sqrt(Utils.NavMeshDistance(_cachedNavmeshHit01.position, startPointPosition));
+            float distanceFromPlayer = Mathf.Sqrt(Utils.NavMeshDistance(_playerNavmeshHit.position, startPointPosition));
 
             _spawnQueue.RemoveAll((SpawnPoint query) => { return query == null; });
 
@@ -583,17 +583,17 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
         return true;
     }
 
-    protected virtual bool DistanceCheck(Vector3 position, Vector3 position2)
+    protected virtual bool DistanceCheck(Vector3 playerPosition, Vector3 pointPosition)
     {
         if (!Singleton<Levels_Manager>.GetInstance().currentLevel.isArena && _arenamode)
         {
             // An arena triggered on a non-arena level needs more than about 21.8 units, since 21.8
             // squared is about 475.
-            return (position - position2).sqrMagnitude > 475f;
+            return (playerPosition - pointPosition).sqrMagnitude > 475f;
         }
 
         // Squared comparison: 15 squared is 225, so only points farther than 15 units pass.
-        return (position - position2).sqrMagnitude > MinRange * MinRange;
+        return (playerPosition - pointPosition).sqrMagnitude > MinRange * MinRange;
     }
 
     void ScrollQueue(bool needAdd)
@@ -635,8 +635,7 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
         }
         if (Player != null && Player.transform != null)
         {
-            bool result = Utils.Raycast(Player.transform.position + Vector3.up, point.transform.position + (Vector3.up * 1.5f), ref _cachedRaycastHit);
-            return (result && !_cachedRaycastHit.collider.CompareTag("Enemy"));
+            return (Utils.Raycast(Player.transform.position + Vector3.up, point.transform.position + (Vector3.up * 1.5f), ref _cachedRaycastHit) && !_cachedRaycastHit.collider.CompareTag("Enemy"));
         }
         else
         {
@@ -663,12 +662,12 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
         enemy.GetComponent<AI_Agent_Enemy>().pool = pool;
         enemy.transform.position = position;
         enemy.transform.LookAt(Player.position);
-        AI_Agent_Enemy a = enemy.GetComponent<AI_Agent_Enemy>();
-        a.ArenaMode = _arenamode;
-        a.point = point;
+        AI_Agent_Enemy agent = enemy.GetComponent<AI_Agent_Enemy>();
+        agent.ArenaMode = _arenamode;
+        agent.point = point;
         if (point != null)
         {
-            point.Spawned.Add(a);
+            point.Spawned.Add(agent);
             // Arena spawns are not counted against the point's own limit.
             if (!_arenamode)
                 point.spawned++;
@@ -701,12 +700,12 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
 
     Vector3 _direction3;
 
-    NavMeshHit _cachedNavmeshHit01;
+    NavMeshHit _playerNavmeshHit;
 
-    NavMeshHit _cachedNavmeshHit02;
+    NavMeshHit _startNavmeshHit;
 
-    NavMeshHit _cachedNavmeshHit03;
+    NavMeshHit _mobPointNavmeshHit;
 
-    NavMeshHit _cachedNavmeshHit04;
+    NavMeshHit _mobPlayerNavmeshHit;
     #endregion
 }

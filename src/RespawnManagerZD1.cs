@@ -11,7 +11,7 @@ public class RespawnManagerZD1 : RespawnManagerMain
         base.Init();
     }
 
-    protected override bool DistanceCheck(Vector3 position, Vector3 position2)
+    protected override bool DistanceCheck(Vector3 playerPosition, Vector3 pointPosition)
     {
         return true;
     }
