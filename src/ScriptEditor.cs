@@ -120,7 +120,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 	public BinaryLocalization localization;
 
 	private int cache;
-	private Regex regex, phraseparser;
+	private Regex numberRegex, phraseparser;
 	int index = -1;
 	bool CheckpointLoaded = false;
 
@@ -130,7 +130,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 	{
 		this.phraseparser = new Regex(@"(?<=[\.!\?])\s+");
 
-		this.regex = new Regex(
+		this.numberRegex = new Regex(
  "^\\d+(\\.\\d+)*$",
  RegexOptions.IgnoreCase);
 	}
@@ -161,7 +161,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 		if (binaryScript == null)
 		{
-			Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "Cannot find Level GameScript" }); ;
+			Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "Cannot find Level GameScript" });
 		}
 
 
@@ -191,9 +191,9 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 			Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { d, "Checkpoint found" });
 
 			string methodname = string.Empty;
-			List<LevelData.Checkpoint> list2 = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
+			List<LevelData.Checkpoint> checkpoints = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
 			// Takes the most recently stored checkpoint; a level with none saved yet starts fresh.
-			LevelData.Checkpoint last = list2.Count > 0 ? list2[list2.Count - 1] : new LevelData.Checkpoint();
+			LevelData.Checkpoint last = checkpoints.Count > 0 ? checkpoints[checkpoints.Count - 1] : new LevelData.Checkpoint();
 
 			// Saved IDs 0, 1 and 2 map to Checkpoint1, Checkpoint2 and Checkpoint3. Any other ID,
 			// such as -1 written by EndOfLevel, leaves methodname empty, so the level starts from
@@ -267,9 +267,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		// Puts the bottom of the CharacterController capsule on the ground hit by a ray cast down
 		// to 10 units below the point. For example, with center (0,1,0), height 2 and a hit at
 		// y=0, the player ends up at y≈0. If nothing is hit, hit.point is the zero vector.
-		Vector3 pos = hit.point - controller.center + new Vector3(0, controller.height / 2 + Mathf.Epsilon, 0);
-
-		PlayerTransform.position = pos;
+		PlayerTransform.position = hit.point - controller.center + new Vector3(0, controller.height / 2 + Mathf.Epsilon, 0);
 		PlayerTransform.rotation = Point.rotation;
 	}
 
@@ -403,7 +401,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 				}
 				// Only plain decimal numbers become floats, for example "12" or "2.5". "-1" and
 				// "1e3" do not match the pattern and stay strings.
-				if (!regex.IsMatch(input))
+				if (!numberRegex.IsMatch(input))
 				{
 					LevelScript.Add(new ScriptEntry(method_name, inputWithCase, isskipable));
 					break;
@@ -564,9 +562,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 		Physics.Raycast(ray, out hit, 10);
 
 		var controller = PlayerTransform.GetComponent<CharacterController>();
-		Vector3 pos = hit.point - controller.center + new Vector3(0, controller.height / 2 + Mathf.Epsilon, 0);
-
-		PlayerTransform.position = pos;
+		PlayerTransform.position = hit.point - controller.center + new Vector3(0, controller.height / 2 + Mathf.Epsilon, 0);
 		NextStep();
 	}
 
@@ -691,10 +687,10 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 	{
 		// Picks an index in the lightmap list. Night lightmaps also give the player one battery,
 		// and TakeBatteries then moves the script on.
-		int num = Utils.RandomRange(0, SingletonTemporary<Lightmap_Controller>.GetInstance().Lightmaps.Count - 1);
-		SingletonTemporary<Lightmap_Controller>.GetInstance().LoadLM(num);
+		int lightmapIndex = Utils.RandomRange(0, SingletonTemporary<Lightmap_Controller>.GetInstance().Lightmaps.Count - 1);
+		SingletonTemporary<Lightmap_Controller>.GetInstance().LoadLM(lightmapIndex);
 
-		if (SingletonTemporary<Lightmap_Controller>.GetInstance().Lightmaps[num].LightmapType == Lightmap_Controller._LigtmapType.Night)
+		if (SingletonTemporary<Lightmap_Controller>.GetInstance().Lightmaps[lightmapIndex].LightmapType == Lightmap_Controller._LigtmapType.Night)
 		{
 			TakeBatteries(1);
 		}
@@ -709,8 +705,8 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 	private void Explode(string ObjectName)
 	{
-		GameObject Object = GameObject.Find(ObjectName);
-		Singleton<EffectManager>.GetInstance().InstantiateEffect("Explosion", Object.transform.position, Vector3.up);
+		GameObject target = GameObject.Find(ObjectName);
+		Singleton<EffectManager>.GetInstance().InstantiateEffect("Explosion", target.transform.position, Vector3.up);
 		NextStep();
 	}
 
@@ -817,8 +813,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 	private void Kill(string ObjectName)
 	{
-		AI_Agent agent = GameObject.Find(ObjectName).GetComponent<AI_Agent>();
-		agent.Health = 0;
+		GameObject.Find(ObjectName).GetComponent<AI_Agent>().Health = 0;
 		NextStep();
 	}
 
@@ -879,29 +874,25 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 	private void LockDoor(string ObjectName)
 	{
-		GameObject gameObject = GameObject.Find(ObjectName);
-		gameObject.SendMessage("Lock");
+		GameObject.Find(ObjectName).SendMessage("Lock");
 		NextStep();
 	}
 
 	private void UnlockDoor(string ObjectName)
 	{
-		GameObject gameObject = GameObject.Find(ObjectName);
-		gameObject.SendMessage("Unlock");
+		GameObject.Find(ObjectName).SendMessage("Unlock");
 		NextStep();
 	}
 
 	private void EnableInteraction(string ObjectName)
 	{
-		GameObject gameObject = GameObject.Find(ObjectName);
-		gameObject.SendMessage("Enable");
+		GameObject.Find(ObjectName).SendMessage("Enable");
 		NextStep();
 	}
 
 	private void DisableInteraction(string ObjectName)
 	{
-		GameObject gameObject = GameObject.Find(ObjectName);
-		gameObject.SendMessage("Disable");
+		GameObject.Find(ObjectName).SendMessage("Disable");
 		NextStep();
 	}
 
@@ -928,18 +919,18 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 
 			var localizedText = Singleton<LocalizationManager>.GetInstance().Localize(binaryScript.Dialogues[(int)n].Text);
 
-			string[] array = this.phraseparser.Split(localizedText);
+			string[] sentences = this.phraseparser.Split(localizedText);
 
 			var builder = new System.Text.StringBuilder();
-			for (var index = 0; index < array.Length; index++)
+			for (var i = 0; i < sentences.Length; i++)
 			{
 				// A single sentence that is 180 characters or longer is still added whole, as its
 				// own chunk.
-				if (builder.Length + array[index].Length >= max)
+				if (builder.Length + sentences[i].Length >= max)
 				{
 					if (builder.Length == 0)
 					{
-						builder.Append(array[index]);
+						builder.Append(sentences[i]);
 						AddSplittedDialogue((int)n, ref builder, number);
 						number += 1;
 						continue;
@@ -950,7 +941,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor>
 				
 				}
 
-				builder.Append(array[index]);
+				builder.Append(sentences[i]);
 				builder.Append(" ");
 			
 			}
