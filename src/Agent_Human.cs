@@ -190,7 +190,7 @@ public class Agent_Human : AI_Agent
         CheatingDetectionStart();
         isInited = true;
     }
-    void CheckAllAmmo(int azaza)
+    void CheckAllAmmo(int type)
     {
         // Unlocks only when every reserve is exactly at ClipSize * MaxClips.
         if (WeaponSlots[0].SlotWeapon.Ammo == WeaponSlots[0].SlotWeapon.ClipSize * WeaponSlots[0].SlotWeapon.MaxClips &&
@@ -541,11 +541,11 @@ public class Agent_Human : AI_Agent
     {
         // One launcher shot needs a grenade in the clip, no reload in progress and the 2-second
         // cooldown to be over.
-        if (Grenade.Clip <= 0 || CurrentWeapon.Reloading || GrenadeLaucherCD)
+        if (Grenade.Clip <= 0 || CurrentWeapon.Reloading || GrenadeLauncherCD)
             return;
 
         if(isActiveAndEnabled)
-            StartCoroutine(GrenadeLaucnherCooldown());
+            StartCoroutine(GrenadeLauncherCooldown());
 
         // The spent grenade is refilled from reserve at once. For example Clip 1 and Ammo 3 become
         // Clip 1 and Ammo 2, and Ammo 0 leaves the clip empty.
@@ -569,16 +569,16 @@ public class Agent_Human : AI_Agent
             transform.forward,
             null, 1.5f);
     }
-    bool GrenadeLaucherCD;
+    bool GrenadeLauncherCD;
 
     [Space(10)]
     public PhysicMaterial GrenadeFromLauncher;
 
-    IEnumerator GrenadeLaucnherCooldown()
+    IEnumerator GrenadeLauncherCooldown()
     {
-        GrenadeLaucherCD = true;
+        GrenadeLauncherCD = true;
         yield return new WaitForSeconds(2);
-        GrenadeLaucherCD = false;
+        GrenadeLauncherCD = false;
     }
 
     public GameObject GrenadeIcon;
@@ -669,7 +669,7 @@ public class Agent_Human : AI_Agent
         }
         WeaponSlots.Add(new WeaponSlot());
         WeaponSlots[WeaponSlots.Count - 1].SlotName = "Extra";
-        WeaponSlots[WeaponSlots.Count - 1].SlotWeapon = Singleton<LoadWeapons>.GetInstance().LoadWeponForce(key);
+        WeaponSlots[WeaponSlots.Count - 1].SlotWeapon = Singleton<LoadWeapons>.GetInstance().LoadWeaponForce(key);
         WeaponSlots[WeaponSlots.Count - 1].SlotWeapon.gameObject.SetActive(false);
         // When the extra weapon runs dry, every slot named "Extra" is removed.
         WeaponSlots[WeaponSlots.Count - 1].SlotWeapon.OutOfAmmo += RemoveExtraWeapons;

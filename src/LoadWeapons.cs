@@ -12,8 +12,8 @@ using UnityEngine;
         {
             // Loads every asset under Weapons so FindObjectsOfTypeAll below can find them; the
             // returned array itself is only counted.
-            Object[] DiscoWeapons = Resources.LoadAll("Weapons");
-            Singleton<Dispather>.GetInstance().Logger.WriteLog(Class, "Loaded ", DiscoWeapons.Length, " weapons");
+            Object[] WeaponAssets = Resources.LoadAll("Weapons");
+            Singleton<Dispather>.GetInstance().Logger.WriteLog(Class, "Loaded ", WeaponAssets.Length, " weapons");
 
 
             //0 means Primary Weapon
@@ -35,28 +35,26 @@ using UnityEngine;
 
 
             //3 means Offensive Weapon
-            Weapon LoadWeaponPopulated = GetWeapon("defaultGrenade");
-            GameObject result = Object.Instantiate(LoadWeaponPopulated.gameObject);
-            LoadWeaponPopulated = result.GetComponent<Weapon>();
+            Weapon grenade = GetWeapon("defaultGrenade");
+            GameObject result = Object.Instantiate(grenade.gameObject);
+            grenade = result.GetComponent<Weapon>();
             result.transform.parent = Camera.main.transform;
             // The grenade sits 0.3 units further back along the world forward axis than the usual
             // pivot offset.
-            result.transform.localPosition = -(LoadWeaponPopulated.Pivot.position + Vector3.forward * 0.3f - result.transform.position);
+            result.transform.localPosition = -(grenade.Pivot.position + Vector3.forward * 0.3f - result.transform.position);
             result.transform.localRotation = Quaternion.Euler(Vector3.zero);
-            Loadouts[3] = LoadWeaponPopulated;
+            Loadouts[3] = grenade;
             
             return Loadouts;
         }
         private Weapon GetLightWeapon()
         {
             // Falls back to the default weapon when the saved one is not found or not owned.
-            Weapon LoadWeaponPopulated = GetWeapon(PlayerBinaryDataManager.WeaponsData.LightWeapon) ?? GetWeapon("defaultLightWeapon");
-            return LoadWeaponPopulated;
+            return GetWeapon(PlayerBinaryDataManager.WeaponsData.LightWeapon) ?? GetWeapon("defaultLightWeapon");
         }
         private Weapon GetHeavyWeapon()
         {
-            Weapon LoadWeaponPopulated = GetWeapon(PlayerBinaryDataManager.WeaponsData.HeavyWeapon) ?? GetWeapon("defaultHeavyWeapon");
-            return LoadWeaponPopulated;
+            return GetWeapon(PlayerBinaryDataManager.WeaponsData.HeavyWeapon) ?? GetWeapon("defaultHeavyWeapon");
         }
 
         /// <summary>
@@ -83,7 +81,7 @@ using UnityEngine;
             return LoadWeapon(GetWeapon(key));
         }
 
-        public Weapon LoadWeponForce(string key)
+        public Weapon LoadWeaponForce(string key)
         {
             return LoadWeapon(GetWeapon(key,true));
         }
