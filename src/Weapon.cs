@@ -152,8 +152,8 @@ public abstract class Weapon : MonoBehaviour
     }
 
     /// <summary>
-    /// These values are matched against the stored sight number. LoadExtra only looks up numbers
-    /// &gt;= 0, so optical (-1) is never selected there.
+    /// These values are matched against the stored sight number. LoadExtra looks up numbers
+    /// &gt;= optical (-1); with no sight stored the number is -999.
     /// </summary>
     public enum SightType
     {
@@ -264,15 +264,15 @@ public abstract class Weapon : MonoBehaviour
 
     public void LoadCSVData()
     {
-        List<BinaryWeaponItem> w = (BinarySerializer.DeserializeResources("Weapons", false) as List<BinaryWeaponItem>);
-        if (w == null)
+        List<BinaryWeaponItem> weaponItems = (BinarySerializer.DeserializeResources("Weapons", false) as List<BinaryWeaponItem>);
+        if (weaponItems == null)
         {
             Debug.LogError("Cannot find weapons list");
             return;
         }
 
         // With no matching SKU, every stat keeps its inspector default.
-        var weaponItem = w.Find(query => { return query.SKU == GoogleIAPKey; });
+        var weaponItem = weaponItems.Find(query => { return query.SKU == GoogleIAPKey; });
 
         if (weaponItem == null) return;
 
@@ -312,11 +312,11 @@ public abstract class Weapon : MonoBehaviour
 
         for (int i = 0; i < AudioBuffersCount; i++)
         {
-            var temp = gameObject.AddComponent<AudioSource>();
-            temp.outputAudioMixerGroup = mixer.Find((query) => query.name == "WeaponSound");
-            temp.spatialBlend = 0.0f;
-            temp.loop = false;
-            temp.playOnAwake = false;
+            var source = gameObject.AddComponent<AudioSource>();
+            source.outputAudioMixerGroup = mixer.Find((query) => query.name == "WeaponSound");
+            source.spatialBlend = 0.0f;
+            source.loop = false;
+            source.playOnAwake = false;
         }
 
         // This also picks up AudioSources already on the object, so PlaySound may rotate through
@@ -348,8 +348,8 @@ public abstract class Weapon : MonoBehaviour
 
         if (PlayerBinaryDataManager.WeaponsData.GetSight(GoogleIAPKey.ToString()) >= (int)SightType.optical)
         {
-            var prefix = PlayerBinaryDataManager.WeaponsData.GetSight(GoogleIAPKey.ToString());
-            CurrentSight = Sights.Find(query => { return (int) query.Type == prefix; });
+            var storedSight = PlayerBinaryDataManager.WeaponsData.GetSight(GoogleIAPKey.ToString());
+            CurrentSight = Sights.Find(query => { return (int) query.Type == storedSight; });
 
             if (CurrentSight != null && CurrentSight.SightObject != null)
             {
@@ -702,7 +702,7 @@ public abstract class Weapon : MonoBehaviour
 
         if (animations.Contains("ReloadEmpty"))
         {
-            animator["ReloadEmpty"].speed = (animator["ReloadEmpty"].length) / (float) ReloadTime;
+            animator["ReloadEmpty"].speed = (animator["ReloadEmpty"].length) / ReloadTime;
         }
 
         // The whole reload sequence is Start + Finish + Loop × ClipSize. Every part gets the same
