@@ -130,17 +130,17 @@ public class CharacterMoveAndLook : SingletonTemporary<CharacterMoveAndLook>
 
         // Example: aim 6, move 10, fire 8 gives 24, clamped to 20, so the bars sit 28 units out
         // and the accuracy modifier is 10.
-        int integer = Mathf.Clamp(deltaAim*showint + deltaMove*showint + deltaFire, 0, 20);
+        int spread = Mathf.Clamp(deltaAim*showint + deltaMove*showint + deltaFire, 0, 20);
 
-        Weapon.AccuracyModifier = integer / 2f;
+        Weapon.AccuracyModifier = spread / 2f;
 
-        SightOffset = new Vector2(0, 8 + integer);
+        SightOffset = new Vector2(0, 8 + spread);
         Up.anchoredPosition = SightOffset;
-        SightOffset = new Vector2(0, -8 - integer);
+        SightOffset = new Vector2(0, -8 - spread);
         Down.anchoredPosition = SightOffset;
-        SightOffset = new Vector2(8 + integer, 0);
+        SightOffset = new Vector2(8 + spread, 0);
         Right.anchoredPosition = SightOffset;
-        SightOffset = new Vector2(-8 - integer, 0);
+        SightOffset = new Vector2(-8 - spread, 0);
         Left.anchoredPosition = SightOffset;
 
         // Fire spread decays by one per frame, so it shrinks back as soon as firing stops.
@@ -450,7 +450,7 @@ public class CharacterMoveAndLook : SingletonTemporary<CharacterMoveAndLook>
     /// </summary>
     private Vector2 Smooth()
     {
-        Vector2 retun;
+        Vector2 result;
         if (smooth) //first average 5 values
         {
             if (Values.Count >= 5)
@@ -458,25 +458,25 @@ public class CharacterMoveAndLook : SingletonTemporary<CharacterMoveAndLook>
 
             Values.Add(new Vector2(AimX * XScale * Sensitivity, AimY * YScale * Sensitivity));
 
-            retun = new Vector2(0, 0);
+            result = new Vector2(0, 0);
             int count = 0;
             for (int i = 0; i < Values.Count; i++)
             {
                 // Weights run 1..n against a divisor of 1..n, so the newest sample counts most.
-                retun += Values[i] * (i + 1);
+                result += Values[i] * (i + 1);
                 count += (i + 1);
             }
-            retun /= count;
+            result /= count;
         }
         else
         {
-            retun = new Vector2(AimX * XScale * Sensitivity, AimY * YScale * Sensitivity);
+            result = new Vector2(AimX * XScale * Sensitivity, AimY * YScale * Sensitivity);
         }
         if (!InputAxisWrapper.TouchInput)
         {
-            retun = new Vector2(AimX, AimY);
+            result = new Vector2(AimX, AimY);
         }
-        return retun;
+        return result;
     }
 
     private void GetMoveData()
