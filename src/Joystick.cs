@@ -76,8 +76,7 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IEndDr
         // Touch_Position is the origin for every later offset in this press.
         Touch_Position = new Vector2(eventData.position.x, eventData.position.y);
         if (ShowPointer) Joystick_Image.transform.position = Touch_Position;
-        Vector2 offset = GetJoystickOffset(eventData);
-        JoystickLocalPosition = offset;
+        JoystickLocalPosition = GetJoystickOffset(eventData);
         if (OnStartJoystickMovement != null)
             OnStartJoystickMovement(this, Coordinates);
         UpdateAxis();
@@ -87,8 +86,7 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IEndDr
     void OnDrag(PointerEventData eventData) {
         if (!InputAxisWrapper.DisableKeyboardInput && ControllerType == _ControllerType.Movement)
             return;
-        Vector2 offset = GetJoystickOffset(eventData);
-        JoystickLocalPosition = offset;
+        JoystickLocalPosition = GetJoystickOffset(eventData);
         if (OnJoystickMovement != null)
             OnJoystickMovement(this, Coordinates);
         UpdateAxis();
@@ -146,8 +144,7 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IEndDr
 
     Vector2 GetJoystickOffset(PointerEventData eventData) {
         Vector2 screenPos = new Vector2(eventData.position.x * _resolutionCorrection.x, eventData.position.y * _resolutionCorrection.y);
-        Vector2 direction = screenPos - Touch_Position;
-        Vector2 offset = new Vector2(direction.x, direction.y);
+        Vector2 offset = screenPos - Touch_Position;
         // Only Movement is clamped to radius; View offsets can grow without limit.
         if (offset.sqrMagnitude > radius * radius && ControllerType == _ControllerType.Movement)
             offset = offset.normalized * radius;
