@@ -67,10 +67,9 @@ public class WeaponChainsaw : Weapon
             PlayRandomShotSound();
 
 
-            // Values 1 to 3 each map to a case; if RandomRange excludes its upper bound, Fire03 is
-            // never picked.
-            int randomPar = Utils.RandomRange(1, 3);
-            switch (randomPar)
+            // Values 1 to 3 each map to a case; RandomRange includes its upper bound, so Fire03 can
+            // be picked.
+            switch (Utils.RandomRange(1, 3))
             {
                 case 1:
                     AnimatorChange("Fire01");

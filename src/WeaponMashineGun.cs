@@ -21,10 +21,10 @@ public class WeaponMashineGun : Weapon
     {
         // E.g. Caliber 8 and weight 12 give damage 10.
         BaseDamage = (int)((Caliber + ProjectileWeight) / 2);
-        // Integer division: FireRate under 1000 or ClipSize under 80 makes spread 0, unless those
-        // fields are floats.
+        // ClipSize / 80 is integer division, so a ClipSize under 80 makes spread 0; FireRate is a
+        // float and divides exactly.
         Spread = (BaseDamage * (FireRate / 1000) * (ClipSize / 80));
-        Spread = (int)((float)Spread * 1.5f);
+        Spread = (int)(Spread * 1.5f);
         CalculateExtraParameters();
     }
 

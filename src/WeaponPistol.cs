@@ -16,10 +16,10 @@ public class WeaponPistol : Weapon
     {
         // E.g. Caliber 9 and weight 8 give (17)/4 = 4 damage.
         BaseDamage = (int)((Caliber + ProjectileWeight) / 4);
-        // Integer division: ClipSize under 40 or FireRate under 1000 gives spread 0, unless those
-        // fields are floats.
+        // ClipSize / 40 is integer division, so a ClipSize under 40 gives spread 0; FireRate is a
+        // float and divides exactly.
         Spread = (BaseDamage * (FireRate / 1000) * (ClipSize / 40));
-        Spread =  (int)((float)Spread * 2f);
+        Spread =  (int)(Spread * 2f);
         CalculateExtraParameters();
     }
 

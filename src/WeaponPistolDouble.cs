@@ -27,7 +27,7 @@ public class WeaponPistolDouble : Weapon
         // Same formula as the single pistol but scaled by 4 rather than 2, so dual wielding is
         // less accurate.
         Spread =  (BaseDamage * (FireRate / 1000) * (ClipSize / 40));
-        Spread = (int)((float)Spread * 4f);
+        Spread = (int)(Spread * 4f);
         CalculateExtraParameters();
     }
 

@@ -16,8 +16,8 @@ public class WeaponRifle : Weapon
     {
         // E.g. Caliber 5 and weight 4 give 4 damage.
         BaseDamage = (int)((Caliber + ProjectileWeight) / 2);
-        // Integer division: ClipSize under 40 or FireRate under 1000 gives spread 0, unless those
-        // fields are floats.
+        // ClipSize / 40 is integer division, so a ClipSize under 40 gives spread 0; FireRate is a
+        // float and divides exactly.
         Spread = (BaseDamage * (FireRate / 1000) * (ClipSize / 40));
         CalculateExtraParameters();
     }

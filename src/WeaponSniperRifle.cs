@@ -17,7 +17,7 @@ public class WeaponSniperRifle : Weapon
         // Damage is multiplied, not divided, which makes single hits heavy; e.g. 8 + 10 gives 180.
         BaseDamage = (int)((Caliber + ProjectileWeight)*10);
         // Truncated to int: FireRate below 600 gives spread 0.
-        Spread = (int)(0.05f * ((float)FireRate / 30));
+        Spread = (int)(0.05f * (FireRate / 30));
         CalculateExtraParameters();
     }
 

@@ -26,7 +26,7 @@ public class WeaponSubMashineGun : Weapon
         // ClipSize / 40 is integer division if ClipSize is an int, so clips under 40 give spread
         // 0; e.g. damage 7 and ClipSize 40 give 14, then 7 after the halving below.
         Spread = (int)(BaseDamage * 2f * (ClipSize / 40));
-        Spread = (int)((float)Spread * 0.5f);
+        Spread = (int)(Spread * 0.5f);
         CalculateExtraParameters();
     }
 

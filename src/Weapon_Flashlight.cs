@@ -71,7 +71,7 @@ public class Weapon_Flashlight : Weapon
         // The bar is hidden once both stored and loaded charge reach zero.
         Progressbar.transform.parent.gameObject.SetActive(Ammo+Clip>0);
         // E.g. Clip 50 and Ammo 0 with ClipSize 100 and MaxClips 1 give a fill of 0.5.
-        Progressbar.fillAmount =(float)((float)Ammo + (float)Clip) / ((float)ClipSize * (float)MaxClips);
+        Progressbar.fillAmount =(float)(Ammo + Clip) / (ClipSize * MaxClips);
     }
    
 

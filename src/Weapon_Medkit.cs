@@ -66,7 +66,7 @@ public class Weapon_Medkit : Weapon
         }
         else
         {
-            Player.Health = Mathf.Clamp(Player.Health + (int)BaseDamage, 0, Player.BaseHealth);
+            Player.Health = Mathf.Clamp(Player.Health + BaseDamage, 0, Player.BaseHealth);
         }
         PlayerBinaryDataManager.UpdateUI();
 }
