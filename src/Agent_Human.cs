@@ -632,10 +632,10 @@ public class Agent_Human : AI_Agent
     /// </summary>
     void Reward()
     {
-        CollectAmmo(-1);
-        CollectAmmo(9);
-        CollectAmmo(9);
-        CollectAmmo(9);
+        CollectAmmo((int)Weapon.AmmoType.Medkits);
+        CollectAmmo((int)Weapon.AmmoType.Grenades);
+        CollectAmmo((int)Weapon.AmmoType.Grenades);
+        CollectAmmo((int)Weapon.AmmoType.Grenades);
     }
 
     IEnumerator _UseMedkit()
