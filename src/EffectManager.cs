@@ -8,6 +8,7 @@ using UnityEngine;
 /// </summary>
 public class EffectManager : Singleton<EffectManager>
 {
+    private const string Class = "EffectManager ";
     private void Start()
     {
         PrewarmEffects();
