@@ -9,8 +9,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of the tests: each test plays the game afresh from the host's start, with its own save folder, and sees
-/// the log. The engine is one per process, so tests run one at a time.
+/// Base of the tests: each test plays the game afresh from the host's start, with its own save folder and the same
+/// random numbers, and sees the log. The engine is one per process, so tests run one at a time.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
         Application.logMessageReceived += OnLog;
         UnityEngine.Analytics.Analytics.Sent.Clear();
         Intro.shown = true;
+        UnityEngine.Random.InitState(0);
     }
 
     void OnLog(string condition, string stackTrace, LogType type)

@@ -375,7 +375,6 @@ public class ScriptTests : GameTest
     public void G36_TheArenaStartsItsWavesFromThePostWithACountdownAndAKillGoal()
     {
         ObjectiveManager.WaveCounter = 0;
-        Random.InitState(0);
         Boot();
         // No tips before the countdown, and only the player's own kills (no auto-fire).
         PlayerBinaryDataManager.SettingsData.Tutorial = PlayerBinaryDataManager.SettingsData.AutoFire = false;
